@@ -1,0 +1,9 @@
+/// <summary>
+/// Adds the Facebook login outcome to the base request callbacks.
+/// </summary>
+public interface IRequestListener : IBaseRequestListener
+{
+    void FbLoginSuccess();
+
+    void FbLoginFailed();
+}

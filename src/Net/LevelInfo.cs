@@ -1,0 +1,87 @@
+using System.Collections.Generic;
+using System.Text;
+
+namespace Net {
+    /// <summary>
+    /// 关卡信息
+    /// </summary>
+    public class LevelInfo {
+        public string levelInfoDes;
+
+        public LevelInfo() {
+        }
+
+        public override string ToString() {
+            return " levelInfoDes = " + levelInfoDes;
+        }
+
+        /// <summary>
+        /// 解析
+        /// </summary>
+        /// <param name="levelInfoDes"></param>
+        /// <returns></returns>
+        public List<LevelParserInfo> ParseInfo(string levelInfoDes) {
+            List<LevelParserInfo> parserInfoList = new List<LevelParserInfo>();
+            if (levelInfoDes == string.Empty || levelInfoDes == null) {
+                return parserInfoList;
+            }
+            string[] levelArray = levelInfoDes.Split(',');
+            foreach (var info in levelArray) {
+                LevelParserInfo levelParserInfo = new LevelParserInfo();
+                string[] temp1 = info.Split(':');
+                string[] temp2 = temp1[1].Split(',');
+                levelParserInfo.score = int.Parse(temp2[0]);
+                levelParserInfo.star = int.Parse(temp2[1]);
+                parserInfoList.Add(levelParserInfo);
+            }
+            return parserInfoList;
+        }
+
+        /// <summary>
+        /// 生成level 信息
+        /// </summary>
+        /// <param name="levelList"></param>
+        /// <returns></returns>
+        public string MergeLevelInfo(List<LevelParserInfo> levelList) {
+            StringBuilder stringBuilder = new StringBuilder();
+            foreach (var info in levelList) {
+                stringBuilder.Append(info.levelId);
+                stringBuilder.Append(':');
+                stringBuilder.Append(info.score);
+                stringBuilder.Append(',');
+                stringBuilder.Append(info.star);
+                stringBuilder.Append(',');
+            }
+            // Guards the trim, because removing at index -1 on an empty builder would throw.
+            if (stringBuilder.Length > 0) {
+                stringBuilder.Remove(stringBuilder.Length - 1, 1);
+            }
+            return stringBuilder.ToString();
+        }
+
+        /// <summary>
+        /// 生成LevelInfo 信息
+        /// </summary>
+        /// <param name="levelInfo"></param>
+        /// <returns></returns>
+        public string MergeLevelInfo(LevelParserInfo levelInfo) {
+            StringBuilder stringBuilder = new StringBuilder();
+            stringBuilder.Append(levelInfo.levelId);
+            stringBuilder.Append(':');
+            stringBuilder.Append(levelInfo.score);
+            stringBuilder.Append(',');
+            stringBuilder.Append(levelInfo.star);
+            return stringBuilder.ToString();
+        }
+
+    }
+
+}
+
+public class LevelParserInfo {
+    public int levelId;
+    public int score;
+    public int star;
+
+    public LevelParserInfo() { }
+}

@@ -1,0 +1,16 @@
+/// <summary>
+/// ShowTimes and Resident are zero, so they are the defaults for unset fields.
+/// </summary>
+public enum RuleType
+{
+    ShowTimes = 0,
+    TimeLeft,
+    CoolDown,
+    Infinite,
+}
+
+public enum ShowRuleType
+{
+    Resident = 0,
+    NonResident,
+}
