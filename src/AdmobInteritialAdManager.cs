@@ -41,7 +41,7 @@ public class AdmobInteritialAdManager : QMonoSingleton<AdmobInteritialAdManager>
             }
         }
     }
-    public void ShowAdmobInteritialAd(AdManager.ADShowPlace place, VoidDelegate onAdClose, VoidDelegate onNoAd, VoidDelegate onAdOpen)
+    public void ShowAdmobInteritialAd(AdManager.ADShowPlace place, VoidDelegate onAdClose, VoidDelegate onNoAd, VoidDelegate onAdOpen = null)
     {
         if (place == AdManager.ADShowPlace.AppStart)
         {

@@ -71,7 +71,7 @@ public class AppsFlyerControl : UnityEngine.MonoBehaviour
 		AppsFlyer.trackRichEvent(eventName, eventValues);
 	}
 
-	public void TrackEvent(string eventName, string eventValue)
+	public void TrackEvent(string eventName, string eventValue = "")
 	{
 	}
 

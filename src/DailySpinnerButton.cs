@@ -4,7 +4,7 @@ using ZalvoRo;
 using I2.Loc;
 using System;
 public class DailySpinnerButton : MonoBehaviour {
-    public enum DailySpinnerButtonMode { Locked,Countdown, Free }
+    public enum DailySpinnerButtonMode { Locked,Countdown, Free, None }
     public Text mCountdownText;
     public GameObject dailySpinnerPrefab;
     public GameObject effects;

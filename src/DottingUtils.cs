@@ -2,9 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Facebook.Unity;
-using Sgl.lua;
 using ZalvoRo;
-using Stores;
 
 public class DottingUtils {
     public static DottingUtils Instance;

@@ -937,6 +937,7 @@ public class FruitGoStore : MonoBehaviour, IStoreListener
     {
         //Coin Store
         addCoin = 0,
+        coins = addCoin,
         //Map Store
         MapIcon = 1,
         /// <summary>
@@ -1006,10 +1007,12 @@ public class FruitGoStore : MonoBehaviour, IStoreListener
         /// Paid for Lives refresh. type5
         /// </summary>
         propFail_Add5Moves = 17,
+        Level_Buy5 = propFail_Add5Moves,
         /// <summary>
         /// Paid for Lives recover.
         /// </summary>
         propFail_Add5Second = 18,
+        Level_Buy10 = propFail_Add5Second,
         /// <summary>
         /// rejoin type9
         /// </summary>
@@ -1022,5 +1025,9 @@ public class FruitGoStore : MonoBehaviour, IStoreListener
         /// Fail to detect purchased content The default case.
         /// </summary>
         Fail_DontKown = 21,
+        //Promotion popup: top, bottom (always shown) and without a promotion
+        propOutSide_promotion_top = 22,
+        propOutSide_promotion_bottom = 23,
+        propOutSide_promotion_other = 24,
     }
 }

@@ -333,7 +333,7 @@ public class GaAnalyticsV4 : UnityEngine.MonoBehaviour
 		UnityEngine.Debug.Log(string.Format("FruitGoGA Timing : ----------------------------------- =【{0}】-【{1}】-【{2}】-【{3}】", timingCategory, timingName, timingLabel, timingInterval));
 	}
 
-	public static void SendGAData(string category, string action, string label)
+	public static void SendGAData(string category, string action, string label = "")
 	{
 		UnityEngine.Debug.Log(string.Format("FruitGoGA Event : ----------------------------------- =【{0}】-【{1}】-【{2}】", category, action, label));
 		// The overload without a value always sends 0.

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Assertions;
 using DG.Tweening;
-using GameDataMgr;
-using GameVO;
 
 
 public class GiftShineAnimControl : MonoBehaviour

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using GameDataMgr;
 
 public class GiftTimeBgAlphaControl : MonoBehaviour
 {

@@ -3,10 +3,9 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using DG.Tweening;
-using FruitGoStore;
+using static FruitGoStore;
 using ZalvoRo;
 using I2.Loc;
-using com.zalvoro.juice3.luckydraw;
 using UnityEngine.SceneManagement;
 
 //大地图上面条的逻辑

@@ -261,7 +261,7 @@ public class NetRequestManager : MonoBehaviour
 
     static void HandleRespon(BaseReq request, string responData, Type typeOfT, IBaseRequestListener callback)
     {
-        object resp = JsonMapper.ReadValue(typeOfT, new JsonReader(responData));
+        object resp = JsonMapper.ToObject(responData, typeOfT);
         BaseResp baseResp = resp as BaseResp;
         if (baseResp != null)
         {

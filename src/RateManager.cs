@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using ZalvoRo;
-using GA;
 
 public class RateManager : MonoBehaviour
 {

@@ -7,6 +7,8 @@ public enum RuleType
     TimeLeft,
     CoolDown,
     Infinite,
+    Resident = Infinite,
+    Periodical = TimeLeft,
 }
 
 public enum ShowRuleType

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ZalvoRo;
 using I2.Loc;
-using GA;
 
 public class SceneLoadManager
 {

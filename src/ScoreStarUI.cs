@@ -21,7 +21,7 @@ public class ScoreStarUI : MonoBehaviour {
 	/// Without animation the stars are set instantly and any below the count are turned off; with
 	/// it they light one after another.
 	/// </summary>
-	public void SetStar(int star,bool willPlayAnim) 
+	public void SetStar(int star,bool willPlayAnim = false) 
 	{
 		if (willPlayAnim == false)
 		{

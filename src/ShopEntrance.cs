@@ -1,4 +1,4 @@
-using FruitGoStore;
+using static FruitGoStore;
 using ZalvoRo;
 
 public class ShopEntrance : Entrance

@@ -104,7 +104,7 @@ public class TaskManager : MonoBehaviour
 	/// <returns>返回一个任务.</returns>
 	/// <param name="coroutine">要执行的协程</param>
 	/// <param name="onFinished">任务执行完之后需要执行的方法.</param>
-	public Task AddFinishTask (IEnumerator coroutine, Task.FinishedHandler onFinished) 
+	public Task AddFinishTask (IEnumerator coroutine, Task.FinishedHandler onFinished = null) 
 	{
 		var task = new Task(coroutine);
 		// Replaces any finish task not yet started; the task is not added to taskList, so it never

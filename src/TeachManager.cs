@@ -20,7 +20,8 @@ public class TeachManager : MonoBehaviour {
 		LV2,
 		LV3,
 		LV4,
-		LV5
+		LV5,
+		EndGuide
 	}
 
 	public enum TeachStatus {

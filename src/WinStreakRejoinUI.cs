@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using FruitGoStore;
+using static FruitGoStore;
 using ZalvoRo;
 using LitJson;
 using UnityEngine;

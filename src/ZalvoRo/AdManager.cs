@@ -581,7 +581,7 @@ namespace ZalvoRo
                 {
                     unitId = admobUnitId;
                 }
-                BannerView adView = new BannerView(unitId, AdSize.SmartBanner, AdPosition.Bottom);
+                BannerView adView = new BannerView(unitId, GoogleMobileAds.Api.AdSize.SmartBanner, AdPosition.Bottom);
 
                 adView.OnAdLoaded += this.HandleAdLoaded;
                 adView.OnAdFailedToLoad += this.HandleAdFailedToLoad;

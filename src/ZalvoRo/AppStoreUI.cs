@@ -1,4 +1,4 @@
-using FruitGoStore;
+using static FruitGoStore;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -55,7 +55,7 @@ namespace ZalvoRo
             {
                 AppsFlyerControl.Instance.TrackEvent("Fruit Shop Show", string.Empty);
             }
-            FruitGoStore.DottingUtils.GetInstance().SetStoreShowTimes(-1);
+            DottingUtils.GetInstance().SetStoreShowTimes(-1);
             GaAnalyticsV4.SendGAData(GaAnalyticsV4.CATEGORY_FRUITSHOP, GaAnalyticsV4.ACTION_SHOW_FRUITSHOP, DottingUtils.GetGAActionType(purchaseType));
             GaAnalyticsV4.SendGAData(GaAnalyticsV4.CATEGORY_OUT_OF_MOVES, GaAnalyticsV4.ACTION_OUTOFMOVES_SHOP_SHOW, null);
             EventItemUtil.GetInstance().SaveEventItemToLocal("16", DottingUtils.GetEventSource(purchaseType), "", "", "", "", "", -1);

@@ -36,7 +36,7 @@ namespace ZalvoRo
         /// A delay of -0.1 marks the piece as not yet timed; DropColumnChess and GetDropStartChess
         /// fill it in. Duplicates are ignored in both lists.
         /// </summary>
-        public void AddDropChess(int col, Vector2 dropStartPosition, Chess chess, bool isNew)
+        public void AddDropChess(int col, Vector2 dropStartPosition, Chess chess, bool isNew = false)
         {
             chess.dropStartPosition = dropStartPosition;
             chess.dropDelayTime = -0.1f;

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using LitJson;
-using ES2Types;
 namespace ZalvoRo
 {
     /// <summary>

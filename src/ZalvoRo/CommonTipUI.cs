@@ -210,7 +210,7 @@ namespace ZalvoRo
         /// 购买crown，packet，花费等App Store GUI
         /// </summary>
         /// <remarks>2017.07.06 更改</remarks>
-        public void ShowPurchaseStoreDialog(FruitGoStore.PurchaseProductType type, BoolDelegate onFinished)
+        public void ShowPurchaseStoreDialog(FruitGoStore.PurchaseProductType type, BoolDelegate onFinished = null)
         {
    
             // While another special tip is showing, the store is neither created nor shown, and
@@ -485,7 +485,7 @@ namespace ZalvoRo
         /// 网络连接失败提示
         /// </summary>
         /// <param name="UIClosed"></param>
-        public void ShowNoConnectionTip(VoidDelegate UIClosed, int parentId = -2)
+        public void ShowNoConnectionTip(VoidDelegate UIClosed = null, int parentId = -2)
         {
             // Network failure display is delegated entirely to CommonUtil. Neither the callback
             // nor parentId reaches it.
@@ -513,7 +513,7 @@ namespace ZalvoRo
         /// <summary>
         /// 购买产品成功
         /// </summary>
-        public void ShowPurchaseProductSuccessedTip(VoidDelegate onClaim, UnityEngine.Purchasing.Product product)
+        public void ShowPurchaseProductSuccessedTip(VoidDelegate onClaim, Product product)
         {
             if (m_PurchaseSuccessTipUI == null) {
                 GameObject prefab = Resources.Load("Prefabs/PurchaseSuccessTip") as GameObject;

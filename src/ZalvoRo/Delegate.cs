@@ -2,12 +2,6 @@ using System;
 using GoogleMobileAds.Common;
 using GoogleMobileAds.Api;
 
-/// <summary>
-/// Declared outside the namespace, so these two delegates are global.
-/// </summary>
-public delegate void KeepFontSizeRight();
-public delegate void FollowButtonMove();
-
 namespace ZalvoRo
 {
     #region Ad

@@ -18,6 +18,7 @@ namespace ZalvoRo
 
     public enum GameState
     {
+        None = -1,
         Ready = 0,
         InGame,
         GameComplete,
@@ -27,6 +28,10 @@ namespace ZalvoRo
         OutOfTime,
         EndGame,
         GameFail,
+        /// <summary>
+        /// The first state in which the level is over.
+        /// </summary>
+        GameOver = GameComplete,
     }
 
     /// <summary>
@@ -42,6 +47,8 @@ namespace ZalvoRo
         TNT,
         SwapChess,
         Add3Moves,
+        VElim = ElimColumn,
+        HElim = ElimRow,
     }
 
     public enum LevelStatus
@@ -49,6 +56,10 @@ namespace ZalvoRo
         Completed= 0,
         UnCompleted,
         Underway,
+        /// <summary>
+        /// A passed level: its button is open and shows its stars.
+        /// </summary>
+        Locked = Completed,
     }
 
     /// <summary>
@@ -85,6 +96,8 @@ namespace ZalvoRo
     public enum GridObstacleType
     {
         Normal = 0,
+        None = Normal,
+        Invalid = Normal,
         Cream = 6,
         DoubleCream = 66,
         TripleCream = 666,
@@ -125,6 +138,10 @@ namespace ZalvoRo
         Normal = 1,
         Ice = 5,
         DoubleIce = 55,
+        /// <summary>
+        /// A cell without a piece that pieces fall through.
+        /// </summary>
+        BottomProtect = InvalidFall,
     }
 
     /// <summary>
@@ -157,6 +174,11 @@ namespace ZalvoRo
         Green,
         Orange,
         Purple,
+        NONE = Invalid,
+        /// <summary>
+        /// A universal piece has no colour.
+        /// </summary>
+        Universal = Invalid,
     }
 
     public enum ChessEffect
@@ -179,6 +201,10 @@ namespace ZalvoRo
     {
         Invalid = -1,
         Normal = 0,
+        /// <summary>
+        /// A plain piece, as the refill makes them, that a special drop may turn into its type.
+        /// </summary>
+        None = Normal,
         Cake = 8,
         Gingerbread = 11,
         Duck,
@@ -213,6 +239,7 @@ namespace ZalvoRo
 
     public enum PurchaseType
     {
+        None = -1,
         Gold = 0,
         Video
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using Book;
 using ZalvoRo;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -197,7 +196,7 @@ namespace ZalvoRo
 				}
 			}
 
-			Product productGP = FruitGoStore.fruitGoStore.GetProductLocalizedPrice(product.thirdId);
+			UnityEngine.Purchasing.Product productGP = FruitGoStore.fruitGoStore.GetProductLocalizedPrice(product.thirdId);
 			if (productGP!=null)
 			{
 				Debug.Log("FailPromotionUI: Get the ProductPrice from GP.");
@@ -239,7 +238,7 @@ namespace ZalvoRo
 			return unit;
 		}
 
-		private string GetPriceOldPriceString(Product productGP)
+		private string GetPriceOldPriceString(UnityEngine.Purchasing.Product productGP)
 		{
 			string oldPriceStr;
 			string unit = GetPriceUnit(productGP.metadata.localizedPriceString,productGP.metadata.localizedPrice.ToString());

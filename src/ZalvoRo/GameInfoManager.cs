@@ -1,5 +1,4 @@
 using System;
-using Sdk;
 using UnityEngine;
 
 namespace ZalvoRo

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Stores;
-using ES2Types;
 using System.Collections.Generic;
 using LitJson;
 

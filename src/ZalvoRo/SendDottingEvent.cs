@@ -1,7 +1,6 @@
 using System;
 using LitJson;
 using UnityEngine;
-using ES2Types;
 
 namespace ZalvoRo
 {

@@ -268,7 +268,7 @@ namespace ZalvoRo
         /// On failure the callback is kept and not called. All touch state is reset and board
         /// processing is released either way.
         /// </summary>
-        public void UseFinished(bool useSuccess)
+        public void UseFinished(bool useSuccess = false)
         {
             if (mOnUseFinished != null)
             {

@@ -1,0 +1,252 @@
+// The start: plays the Unity player's part and no more. It sets the data folder, registers a builder
+// for each scene the game loads, loads the first scene, steps the player loop, then takes the
+// player's input as typed lines (tap, swap, hint, wait, show, quit).
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using ZalvoRo;
+
+namespace Example
+{
+    public static class Program
+    {
+        /// <summary>Game time after each typed line, in seconds.</summary>
+        const float StepSeconds = 3f;
+
+        public static int Main(string[] args)
+        {
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            string data = args.Length > 0 ? args[0] : Path.Combine(Directory.GetCurrentDirectory(), "data");
+            Directory.CreateDirectory(data);
+            EngineHost.Reset(data);
+            SceneManager.activeSceneChanged += (from, to) => Console.WriteLine("scene " + to.name);
+            Start();
+            EngineHost.Run(StepSeconds);
+
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0)
+                {
+                    continue;
+                }
+                if (words[0] == "quit")
+                {
+                    break;
+                }
+                try
+                {
+                    Console.Write(Command(words));
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("error: " + e.Message);
+                }
+            }
+            EngineHost.ApplicationQuit();
+            return 0;
+        }
+
+        /// <summary>
+        /// Registers the scenes and loads the first one, on a player the host has reset.
+        /// </summary>
+        public static void Start()
+        {
+            Scenes.Register();
+            SceneManager.LoadScene(0);
+        }
+
+        /// <summary>
+        /// Runs one typed command, then lets game time pass; returns what it prints.
+        /// </summary>
+        public static string Command(string[] words)
+        {
+            string output = "";
+            switch (words[0])
+            {
+                case "tap":
+                    Tap(string.Join(" ", words.Skip(1)));
+                    break;
+                case "swap":
+                    Swap(int.Parse(words[1]), int.Parse(words[2]), int.Parse(words[3]), int.Parse(words[4]));
+                    break;
+                case "hint":
+                    output = Hint() + "\n";
+                    break;
+                case "wait":
+                    EngineHost.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                    return "";
+                case "show":
+                    return Show();
+                default:
+                    return "commands: tap PATH | swap X1 Y1 X2 Y2 | hint | wait SECONDS | show | quit\n";
+            }
+            EngineHost.Run(StepSeconds);
+            return output;
+        }
+
+        /// <summary>
+        /// A touch on the object at that hierarchy path: its Button's onClick, or its pointer-click
+        /// handler, or OnMouseDown on a collider.
+        /// </summary>
+        public static void Tap(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null)
+            {
+                throw new ArgumentException("nothing active at " + path);
+            }
+            Button button = go.GetComponent<Button>();
+            IPointerClickHandler handler = go.GetComponent<IPointerClickHandler>();
+            if (button != null)
+            {
+                button.onClick.Invoke();
+            }
+            else if (handler != null)
+            {
+                handler.OnPointerClick(new PointerEventData(EventSystem.current));
+            }
+            else
+            {
+                go.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+            }
+        }
+
+        /// <summary>
+        /// A drag from one board cell to another, through SwapMatchController's touch input.
+        /// </summary>
+        public static void Swap(int x1, int y1, int x2, int y2)
+        {
+            Vector3 from = CellOnScreen(x1, y1);
+            Vector3 to = CellOnScreen(x2, y2);
+            Input.SetMouse(from, true);
+            EngineHost.Step();
+            Input.SetMouse(to, true);
+            EngineHost.Step();
+            Input.SetMouse(to, false);
+            EngineHost.Step();
+        }
+
+        static Vector3 CellOnScreen(int x, int y)
+        {
+            Chess chess = ChessManager.Instance.gridChess[x, y];
+            if (chess == null)
+            {
+                throw new ArgumentException(string.Format("no piece at {0},{1}", x, y));
+            }
+            return Camera.main.WorldToScreenPoint(chess.transform.position);
+        }
+
+        /// <summary>
+        /// The pair that the game's own move finder offers.
+        /// </summary>
+        public static string Hint()
+        {
+            ChessboardChecker checker = ChessboardChecker.Instance;
+            if (!checker.CheckNoMoreMove())
+            {
+                return "no move";
+            }
+            Chess a = (Chess)Field(checker, "mSuggestChess1");
+            Chess b = (Chess)Field(checker, "mSuggestChess2");
+            checker.StopSuggestionAnimation();
+            return string.Format("swap {0} {1} {2} {3}", a.chessPosition.x, a.chessPosition.y, b.chessPosition.x, b.chessPosition.y);
+        }
+
+        static object Field(object target, string name)
+        {
+            return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        }
+
+        /// <summary>
+        /// The active scene, the open dialogs with their texts, coins and lives, and in a level the
+        /// board with its counters.
+        /// </summary>
+        public static string Show()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.AppendLine("scene " + SceneManager.GetActiveScene().name);
+            GameInfoManager info = GameInfoManager.CreateInstance();
+            sb.AppendLine(string.Format("coins {0}, lives {1}", info.coinAmount, info.lifeAmount));
+            foreach (BaseTipUI tip in UnityEngine.Object.FindObjectsOfType<BaseTipUI>())
+            {
+                sb.AppendLine("dialog " + tip.name + Texts(tip.gameObject));
+            }
+            if (SceneManager.GetActiveScene().name == "Game" && ChessManager.Instance != null && GameController.Instance.levelInfo != null)
+            {
+                sb.AppendLine(string.Format("level {0}, {1}", GameController.Instance.levelInfo.levelId, GameController.Instance.GetGameState()));
+                sb.AppendLine("ui" + Texts(GameController.Instance.m_GameUI.gameObject));
+                sb.Append(Board());
+            }
+            return sb.ToString();
+        }
+
+        static string Texts(GameObject root)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (Text text in root.GetComponentsInChildren<Text>())
+            {
+                if (!string.IsNullOrEmpty(text.text))
+                {
+                    sb.Append(" | " + text.name + ": " + text.text.Replace("\n", " "));
+                }
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// The board as text, top row first: the piece's colour letter (lower case for a special
+        /// piece's effect), '.' for an empty cell and ' ' where there is no cell.
+        /// </summary>
+        public static string Board()
+        {
+            StringBuilder sb = new StringBuilder();
+            for (int y = CommonDefine.MapMaxRows - 1; y >= 0; y--)
+            {
+                sb.Append(y).Append(' ');
+                for (int x = 0; x < CommonDefine.MapMaxColumns; x++)
+                {
+                    ZalvoRo.Grid grid = GridManager.Instance.gridCells[x, y];
+                    Chess chess = ChessManager.Instance.gridChess[x, y];
+                    sb.Append(grid == null || !grid.hasChess ? "  " : " " + Piece(chess));
+                }
+                sb.AppendLine();
+            }
+            sb.Append("  ");
+            for (int x = 0; x < CommonDefine.MapMaxColumns; x++)
+            {
+                sb.Append(' ').Append(x);
+            }
+            return sb.AppendLine().ToString();
+        }
+
+        static string Piece(Chess chess)
+        {
+            if (chess == null)
+            {
+                return ".";
+            }
+            if (chess.chessType != ChessType.Normal)
+            {
+                return chess.chessType.ToString().Substring(0, 1).ToLowerInvariant();
+            }
+            switch (chess.chessEffect)
+            {
+                case ChessEffect.RowElim: return "-";
+                case ChessEffect.ColumnElim: return "|";
+                case ChessEffect.TNT: return "*";
+                case ChessEffect.Universal: return "@";
+            }
+            return chess.chessColor == ChessColor.Invalid ? "?" : chess.chessColor.ToString().Substring(0, 1);
+        }
+    }
+}

@@ -1,0 +1,41 @@
+// Stands in for the game's own server as a process: starts GameServer.Server on GAME_SERVER_PORT
+// (default 5123), prints its URL and runs until stdin closes or Ctrl-C.
+using System;
+using System.Threading;
+
+namespace GameServer
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            int port;
+            if (!int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out port))
+            {
+                port = 5123;
+            }
+            using (Server server = new Server(port))
+            {
+                server.Start();
+                Console.WriteLine(server.Url);
+                ManualResetEventSlim done = new ManualResetEventSlim(false);
+                Console.CancelKeyPress += (s, e) =>
+                {
+                    e.Cancel = true;
+                    done.Set();
+                };
+                Thread input = new Thread(() =>
+                {
+                    while (Console.In.ReadLine() != null)
+                    {
+                    }
+                    done.Set();
+                });
+                input.IsBackground = true;
+                input.Start();
+                done.Wait();
+            }
+            return 0;
+        }
+    }
+}

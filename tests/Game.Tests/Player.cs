@@ -1,0 +1,123 @@
+// Test helpers: each test plays on a fresh player, as a new start of the example has it: a fresh
+// data folder, the game's static state as a new process has it, invariant culture, a seeded
+// Random and the game server stand-in on 127.0.0.1.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    public sealed class Player : IDisposable
+    {
+        public readonly string DataPath;
+        public readonly GameServer.Server Server;
+
+        /// <summary>
+        /// A fresh player; with boot, the example's scenes are registered and the first one loaded.
+        /// </summary>
+        public Player(bool boot = true, int seed = 7)
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataPath);
+            Server = new GameServer.Server(0);
+            Server.Start();
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url.TrimEnd('/'));
+            Restart(boot, seed);
+        }
+
+        /// <summary>
+        /// Starts the game anew on the same data folder, as after quitting the app.
+        /// </summary>
+        public void Restart(bool boot = true, int seed = 7)
+        {
+            EngineHost.Reset(DataPath);
+            ResetStatics();
+            UnityEngine.Random.InitState(seed);
+            if (boot)
+            {
+                Example.Program.Start();
+            }
+        }
+
+        public void Run(float seconds)
+        {
+            EngineHost.Run(seconds);
+        }
+
+        public string Command(string line)
+        {
+            return Example.Program.Command(line.Split(' '));
+        }
+
+        public void Dispose()
+        {
+            EngineHost.Reset(DataPath);
+            Server.Dispose();
+            try
+            {
+                Directory.Delete(DataPath, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Sets the static fields of the game's (and the example's) classes back to what a new
+        /// process has: defaults, then each class initializer run again.
+        /// </summary>
+        static void ResetStatics()
+        {
+            List<Type> types = new List<Type>();
+            foreach (Assembly assembly in new[] { typeof(ZalvoRo.GameController).Assembly, typeof(Example.Program).Assembly })
+            {
+                foreach (Type type in assembly.GetTypes())
+                {
+                    if (!type.IsGenericTypeDefinition)
+                    {
+                        types.Add(type);
+                    }
+                    for (Type b = type.BaseType; b != null; b = b.BaseType)
+                    {
+                        if (b.IsConstructedGenericType && b.Assembly == assembly && !types.Contains(b))
+                        {
+                            types.Add(b);
+                        }
+                    }
+                }
+            }
+            const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            foreach (Type type in types)
+            {
+                foreach (FieldInfo field in type.GetFields(flags))
+                {
+                    if (!field.IsLiteral && !field.IsInitOnly)
+                    {
+                        field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                    }
+                }
+            }
+            foreach (Type type in types)
+            {
+                if (type.TypeInitializer != null)
+                {
+                    // Reflection runs a class initializer only once; a call through IL runs it again.
+                    DynamicMethod rerun = new DynamicMethod("rerun", null, Type.EmptyTypes, type.Module, true);
+                    ILGenerator il = rerun.GetILGenerator();
+                    il.Emit(OpCodes.Call, type.TypeInitializer);
+                    il.Emit(OpCodes.Ret);
+                    rerun.Invoke(null, null);
+                }
+            }
+        }
+    }
+}
