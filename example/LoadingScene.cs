@@ -12,8 +12,21 @@ namespace Example
         {
             Root<Camera>("Main Camera").tag = "MainCamera";
             Root<EventSystem>("EventSystem");
+            // The managers the game finds in the scene; they keep themselves alive across loads.
             Root<DialogUIManager>("DialogUIManager");
             Root<NetRequestManager>("NetRequestManager");
+            Root<UserActiveAnalyse>("UserActiveAnalyse");
+            Root<AppsFlyerControl>("AppsFlyerControl");
+            Root<InitLanguage>("InitLanguage");
+            Root<CommonInfo>("CommonInfo");
+            Root<SendDottingEvent>("SendDottingEvent");
+            // The start and quit ads, requested here and shown on later scenes: kept with the configs.
+            AdmobInteritialAdManager ads = Root<AdmobInteritialAdManager>("AdmobInteritialAdManager");
+            ads.StartAd = Child<IntersitialAdAdmob>(ads, "StartAd");
+            ads.StartAd.mShowPlace = AdManager.ADShowPlace.AppStart;
+            ads.QuitAd = Child<IntersitialAdAdmob>(ads, "QuitAd");
+            ads.QuitAd.mShowPlace = AdManager.ADShowPlace.AppQuit;
+            DontDesotyObjs.GetInstance().AddObj(ads.gameObject);
 
             LoadingConfig loading = Root<LoadingConfig>("LoadingConfig");
             loading.gameObject.AddComponent<Animation>();
@@ -21,10 +34,12 @@ namespace Example
             loading.playButton = Child<Button>(loading, "PlayButton");
             loading.playButton.gameObject.AddComponent<ButtonEffect>();
             FBLogin login = Child<FBLogin>(loading, "FbLogin");
-            Wire(login);
+            login.loginType = LoginManager.LoginType.LoadingLogin;
+            login.LoginButton = Child<Image>(login, "LoginButton");
             login.LoginButton.gameObject.AddComponent<ButtonEffect>();
+            login.LoginButton.gameObject.AddComponent<Button>().onClick.AddListener(login.FBLoginOnclick);
+            login.LoginText = Child<Text>(login, "LoginText");
             loading.mFbLogin = login.gameObject;
-            Wire(loading);
         }
     }
 }

@@ -73,6 +73,7 @@ public class AppsFlyerControl : UnityEngine.MonoBehaviour
 
 	public void TrackEvent(string eventName, string eventValue = "")
 	{
+		AppsFlyer.trackEvent(eventName, eventValue);
 	}
 
 	public void Dispose()

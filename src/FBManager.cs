@@ -1,4 +1,4 @@
-// Stands in for the game's missing FBManager: the Facebook login wrapper over the Facebook SDK
+// The Facebook manager: the Facebook login wrapper over the Facebook SDK
 // (Facebook.Unity). A login keeps the Facebook user id as UserManager.UUID.
 using System.Collections.Generic;
 using Facebook.Unity;

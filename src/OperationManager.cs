@@ -1,4 +1,4 @@
-// Stands in for the game's missing operation manager (UserManager.mOperationManager): the shop,
+// The operation manager (UserManager.mOperationManager): the shop,
 // promotion and activity requests, and the operation data the sync reply hands out.
 using System.Collections.Generic;
 using ZalvoRo;

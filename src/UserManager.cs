@@ -1,4 +1,4 @@
-// Stands in for the game's missing UserManager: the user's ids and flags (kept in PlayerPrefs
+// The user manager: the user's ids and flags (kept in PlayerPrefs
 // under the NetConstants keys), the requests waiting for a user id, the user id / data sync and
 // the change data (coins, levels, props) sent to the server since the last sync.
 using System;
@@ -120,15 +120,11 @@ public class UserManager
 
     #region 等待 userId 的请求
     /// <summary>
-    /// listener runs each time a user id arrives, and at once if there already is one.
+    /// listener runs each time a user id arrives (its callers load what they hold already).
     /// </summary>
     public void AddUserIdReqListener(VoidDelegate listener)
     {
         OnUserIdCompleted += listener;
-        if (!string.IsNullOrEmpty(UserId))
-        {
-            listener();
-        }
     }
 
     /// <summary>
@@ -188,13 +184,18 @@ public class UserManager
 
     #region 变更数据
     /// <summary>
-    /// GameInfoManager records no changes, so they are the difference between the saved progress
-    /// and the progress as last synced, kept under the NetConstants keys. Coins and props are
-    /// sent as the amount changed; levels as "score,star" of each level whose result changed.
+    /// GameInfoManager records no changes, so they are what differs between the saved progress
+    /// and the progress as last synced (kept under the NetConstants keys). Each is sent with its
+    /// current value, which the server keeps: the coins held (0 = unchanged), the amount of each
+    /// changed prop, "score,star" of each changed level.
     /// </summary>
     public int ChangedCoins
     {
-        get { return GameInfoManager.CreateInstance().coinAmount - PlayerPrefs.GetInt(NetConstants.GOLD_COUNT, 0); }
+        get
+        {
+            int coins = GameInfoManager.CreateInstance().coinAmount;
+            return coins != PlayerPrefs.GetInt(NetConstants.GOLD_COUNT, 0) ? coins : 0;
+        }
     }
 
     public Dictionary<string, string> GetLevelInfoChangeData()
@@ -219,10 +220,9 @@ public class UserManager
         foreach (KeyValuePair<string, string> prop in CurrentProps())
         {
             string old;
-            int change = int.Parse(prop.Value) - (synced.TryGetValue(prop.Key, out old) ? int.Parse(old) : 0);
-            if (change != 0)
+            if (synced.TryGetValue(prop.Key, out old) ? old != prop.Value : prop.Value != "0")
             {
-                changes[prop.Key] = change.ToString();
+                changes[prop.Key] = prop.Value;
             }
         }
         return changes;

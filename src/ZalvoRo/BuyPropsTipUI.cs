@@ -1,4 +1,4 @@
-// Stands in for the game's missing BuyPropsTipUI (prefab Resources/Prefabs/BuyPropsTipCanvas):
+// The buy-a-prop dialog (prefab Resources/Prefabs/BuyPropsTipCanvas):
 // the dialog that sells a pack of a prop for coins, or gives a locked prop for free.
 using System.Collections;
 using I2.Loc;

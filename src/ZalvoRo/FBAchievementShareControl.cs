@@ -1,4 +1,4 @@
-// Stands in for the game's missing FBAchievementShareControl: decides when a won level earns an
+// The achievement share control: decides when a won level earns an
 // achievement share, opens the share dialog and shares it to Facebook (Facebook.Unity).
 using System;
 using Facebook.Unity;

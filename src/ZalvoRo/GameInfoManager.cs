@@ -51,6 +51,7 @@ namespace ZalvoRo
 			finalMinuteAndSecond = new int[2];
 			lifeRefilledAmount = 0;
 			enterGameHighestPassedLevel = highestPassedLevel;
+			CommonDefine.EnterGameHighestPassedLevel = enterGameHighestPassedLevel;
 			failLevel = new LevelFailTimeStatistical();
 		}
 
@@ -762,7 +763,11 @@ namespace ZalvoRo
 		#region 激励视频相关
 		public bool willPlayRewardVideo()
 		{
-			return true;
+			// The count is of today's videos: a new day starts it again.
+			if (!ArchiveManager.GetString(GameInfoDefine.RewardVideoPlayedTimeStamp).Equals(DateTime.Today.ToString())) {
+				ResetRewardVideoCount();
+			}
+			return GetRewardVideoCount() < GameInfoDefine.RewardVideoDailyLimit;
 		}
 
 		public int GetRewardVideoCount()

@@ -68,7 +68,7 @@ namespace ZalvoRo
 			string sceneName = SceneManager.GetActiveScene ().name;
 			switch (sceneName) {
 			case "Game"://表示是关卡中退出
-				BannerAdController.Instance ().RequestBannerAd ("YOUR_ADMOB_BANNER_AD_UNIT_ID", OnBannerAdLoaded, OnBannerADOPened, OnBannerADLeftApp);
+				BannerAdController.Instance ().RequestBannerAd (AdManager.GetBannerID (), OnBannerAdLoaded, OnBannerADOPened, OnBannerADLeftApp);
 				// The in-level layout is taller than the map layout (1080) to fit the remark text.
 				m_Background.sizeDelta = new Vector2 (m_Background.sizeDelta.x, 1200);
 				CommonUtil.SetActiveSafe (m_Remark.gameObject, true);
@@ -94,7 +94,7 @@ namespace ZalvoRo
 				m_QuitButton.onClick.AddListener (OnQuitButtonClick);
 				break;
 			case "LevelMap":
-				BannerAdController.Instance ().RequestBannerAd ("YOUR_ADMOB_BANNER_AD_UNIT_ID", OnBannerAdLoaded, OnBannerADOPened, OnBannerADLeftApp);
+				BannerAdController.Instance ().RequestBannerAd (AdManager.GetBannerID (), OnBannerAdLoaded, OnBannerADOPened, OnBannerADLeftApp);
 				m_Background.sizeDelta = new Vector2 (m_Background.sizeDelta.x, 1080);
 				CommonUtil.SetActiveSafe (m_DialogBg.gameObject, true);
 				CommonUtil.SetActiveSafe (m_DialogProps.gameObject, false);

@@ -1,4 +1,4 @@
-// Stands in for the game's missing ShowProduct: the item pack row of the shop (prefab
+// The item pack row of the shop (prefab
 // Resources/Prefabs/Store/StoreGoodsProps), built like ShowGoldProduct.
 using System.Collections;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Stands in for the game's missing ShowPromotion: the promotion row at the top of the shop
+// The promotion row at the top of the shop
 // (prefab Resources/Prefabs/Store/StoreGoodsPromotion), built like ShowGoldProduct.
 using System;
 using System.Collections;

@@ -229,6 +229,8 @@ namespace ZalvoRo
 
         public void PlayMapWinStar()
         {
+            mAudiosource.volume = MusicControl.Instance.GetVolumeFromSoundName(map_win_star.name);
+            mAudiosource.PlayOneShot(map_win_star);
         }
 
         private bool isChange = false;

@@ -1,4 +1,4 @@
-// Stands in for the game's missing StoreImage (prefab Resources/Config/StoreImage): the shop's
+// The store images (prefab Resources/Config/StoreImage): the shop's
 // pictures, downloaded product images by URL and the prop icons the prefab holds.
 using System.Collections;
 using System.Collections.Generic;

@@ -13,6 +13,11 @@ public static class AppsFlyer
         EngineHost.ResetHooks += Events.Clear;
     }
 
+    public static void trackEvent(string eventName, string eventValue)
+    {
+        Events.Add(eventName + "|" + eventValue);
+    }
+
     public static void trackRichEvent(string eventName, Dictionary<string, string> eventValues)
     {
         string values = eventValues == null ? string.Empty : string.Join(";", eventValues.Select(kv => kv.Key + "=" + kv.Value));

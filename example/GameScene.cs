@@ -1,0 +1,145 @@
+// Scene "Game": the level. The board under "GameArea" (cells and pieces at their x, y), the board
+// camera, the effects, and "UICamera" with the in-game UI, the end-of-level dialogs and the tutorial.
+// Prefabs come from src/Resources/Prefabs/Game.
+using System.Reflection;
+using I2.Loc;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using ZalvoRo;
+
+namespace Example
+{
+    public static partial class Scenes
+    {
+        static void BuildGame()
+        {
+            Camera board = Root<Camera>("Main Camera");
+            board.tag = "MainCamera";
+            board.orthographicSize = 9f;
+            board.transform.position = new Vector3(0f, 0f, -10f);
+            Root<EventSystem>("EventSystem");
+
+            SpecialAnim special = Root<SpecialAnim>("SpecialAnim");
+            special.tag = "SpecialAnim";
+            special.pectinMakerPrefab = GamePrefab("PectinMaker");
+            special.monsterMakerPrefab = GamePrefab("MonsterMaker");
+            special.oneLineMatchHorizontalPrefab = GamePrefab("OneLineMatchH");
+            special.oneLineMatchVerticalPrefab = GamePrefab("OneLineMatchV");
+            special.tlMatchPrefab = GamePrefab("TLMatch");
+            special.crushParticlePrefab = GamePrefab("CrushParticle");
+            special.fireFlyDropPrefab = GamePrefab("FireFlyDrop");
+            special.fireFlyTwinklePrefab = GamePrefab("FireFlyTwinkle");
+            special.hammerPrefab = GamePrefab("Hammer");
+            special.hammerChessPrefab = GamePrefab("HammerChess");
+            special.switchPrefab = GamePrefab("Switch");
+            special.flyingObjectPrefab = GamePrefab("FlyingObject");
+            special.fiveMatchPrefab = GamePrefab("FiveMatch");
+            special.fiveMatchRainbowPrefab = GamePrefab("FiveMatchRainbow");
+            special.paiElimPrefab = GamePrefab("PaiElim");
+            special.bombTimerPrefab = GamePrefab("BombTimer");
+            special.rocketPrefab = GamePrefab("Rocket");
+            special.add5StepPrefab = GamePrefab("Add5Step");
+            special.exchangeToolPrefab = GamePrefab("ExchangeTool");
+
+            // The board: cell (x, y) sits at local (x, y); the area is centred on the camera.
+            GameObject area = new GameObject("GameArea");
+            area.transform.position = new Vector3(-4f, -4f, 0f);
+            GridManager grid = Child<GridManager>(area.transform, "GridManager");
+            Set(grid, "m_MapCellFab", GamePrefab("Cell"));
+            Set(grid, "m_BossFab", GamePrefab("Boss"));
+            Set(grid, "m_RotateTransferFab", GamePrefab("RotateConveyor"));
+            Set(grid, "m_ConveyTransferFab", GamePrefab("ConveyGrid"));
+            Set(grid, "m_parentTransfrom", area.transform);
+            ChessManager chess = Child<ChessManager>(area.transform, "ChessManager");
+            Set(chess, "m_ChessFab", GamePrefab("Chess"));
+            Set(chess, "m_ChessInvisibleFab", GamePrefab("ChessInvisible"));
+            chess.mSpecialAnim = special;
+            ConveyManager convey = Child<ConveyManager>(area.transform, "ConveyManager");
+            Set(convey, "m_ConveyTransferFab", GamePrefab("ConveyGrid").GetComponent<ConveyGrid>());
+            Set(convey, "m_ConveyGroupFab", GamePrefab("ConveyGroup").GetComponent<ConveyGroup>());
+            UsePropsController props = Root<UsePropsController>("UsePropsController");
+            props.mGameArea = area.transform;
+            props.mSpecialAnim = special;
+
+            SwapMatchController swap = Root<SwapMatchController>("SwapMatchController");
+            ChessboardChecker checker = Root<ChessboardChecker>("ChessboardChecker");
+            checker.swapMatchController = swap;
+            checker.m_NoMoreMatchFabObj = GamePrefab("NoMoreMatch");
+            Root<ScoreManager>("ScoreManager");
+            Root<ChessColumnDropManager>("ChessColumnDropManager");
+
+            // The UI camera and its canvas: the in-game UI and the dialogs GameController opens.
+            Camera ui = Root<Camera>("UICamera");
+            ui.transform.position = new Vector3(100f, 0f, -10f);
+            Canvas canvas = Child<Canvas>(ui, "GameCanvas");
+            canvas.worldCamera = ui;
+
+            GameEffect effect = Root<GameEffect>("GameEffect");
+            effect.m_Camera = board;
+            effect.m_GameEffectCamera = ui;
+            effect.m_Canvas = canvas;
+            effect.m_SpecialAnim = special;
+            effect.m_JuicyPartyFab = GamePrefab("JuicyParty");
+            effect.m_ProjectilesFab = GamePrefab("Projectiles");
+
+            GameController game = Root<GameController>("GameController");
+            game.mSpecialAnim = game.m_SpecialAnim = special;
+            game.m_background = Child<Image>(canvas, "Background");
+            GameUI gameUI = Child<GameUI>(canvas, "GameUI");
+            gameUI.m_TargetUI = TargetBar(gameUI, "TargetUI");
+            gameUI.m_StarGetSprite = Resources.Load<Sprite>("Textures/Game/StarGet");
+            gameUI.m_StarNotSprite = Resources.Load<Sprite>("Textures/Game/StarNot");
+            Wire(gameUI);
+            game.m_GameUI = gameUI;
+            TargetTipUI tip = Child<TargetTipUI>(canvas, "TargetTipUI");
+            tip.m_TargetUI = TargetBar(tip, "TargetUI");
+            Wire(tip);
+            game.m_TargetTipUI = tip;
+            game.m_LevelGameOverTipUI = Dialog<LevelGameOverTipUI>(canvas, "LevelGameOverTipUI");
+            game.m_LevelCompletedTipUI = Dialog<LevelCompletedTipUI>(canvas, "LevelCompletedTipUI");
+            game.m_LevelSettlementUI = Dialog<LevelSettlementUI>(canvas, "LevelSettlementUI");
+            game.m_LevelFailedUI = Dialog<LevelFailedUI>(canvas, "LevelFailedUI");
+            game.m_EndGameUI = Dialog<LevelEndGameUI>(canvas, "LevelEndGameUI");
+            game.m_QuitGameTipUI = Dialog<QuitGameTipUI>(canvas, "QuitGameTipUI");
+
+            TeachManager teach = Child<TeachManager>(ui, "TeachCanvas");
+            teach.swapMatchController = swap;
+            Wire(teach);
+            teach.gameObject.SetActive(false);
+        }
+
+        static GameObject GamePrefab(string name)
+        {
+            return Prefab("Prefabs/Game/" + name);
+        }
+
+        // A target bar: TargetUI lays its items out on a RectTransform.
+        static TargetUI TargetBar(Component parent, string name)
+        {
+            TargetUI bar = Child<TargetUI>(parent, name);
+            bar.gameObject.AddComponent<RectTransform>();
+            bar.m_TargetItemFab = GamePrefab("TargetItem");
+            return bar;
+        }
+
+        // A dialog as the scene holds it: wired, its texts localizable, hidden until shown.
+        static T Dialog<T>(Component parent, string name) where T : Component
+        {
+            T dialog = Child<T>(parent, name);
+            Wire(dialog);
+            foreach (Text text in dialog.GetComponentsInChildren<Text>(true))
+            {
+                text.gameObject.AddComponent<Localize>();
+            }
+            dialog.gameObject.SetActive(false);
+            return dialog;
+        }
+
+        // An inspector field the component keeps private.
+        static void Set(Component component, string field, object value)
+        {
+            component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
+        }
+    }
+}
