@@ -1,6 +1,7 @@
 // Scene "Game": the level. The board under "GameArea" (cells and pieces at their x, y), the board
 // camera, the effects, and "UICamera" with the in-game UI, the end-of-level dialogs and the tutorial.
 // Prefabs come from src/Resources/Prefabs/Game.
+using System.Collections.Generic;
 using System.Reflection;
 using I2.Loc;
 using UnityEngine;
@@ -49,13 +50,15 @@ namespace Example
             Set(grid, "m_MapCellFab", GamePrefab("Cell"));
             Set(grid, "m_BossFab", GamePrefab("Boss"));
             Set(grid, "m_RotateTransferFab", GamePrefab("RotateConveyor"));
-            Set(grid, "m_ConveyTransferFab", GamePrefab("ConveyGrid"));
             Set(grid, "m_parentTransfrom", area.transform);
             ChessManager chess = Child<ChessManager>(area.transform, "ChessManager");
             Set(chess, "m_ChessFab", GamePrefab("Chess"));
             Set(chess, "m_ChessInvisibleFab", GamePrefab("ChessInvisible"));
             chess.mSpecialAnim = special;
+            // Serialized lists are empty, not null, as the editor saves them.
+            grid.rotateConveyorList = new List<GameObject>();
             ConveyManager convey = Child<ConveyManager>(area.transform, "ConveyManager");
+            convey.conveyGroupList = new List<ConveyGroup>();
             Set(convey, "m_ConveyTransferFab", GamePrefab("ConveyGrid").GetComponent<ConveyGrid>());
             Set(convey, "m_ConveyGroupFab", GamePrefab("ConveyGroup").GetComponent<ConveyGroup>());
             UsePropsController props = Root<UsePropsController>("UsePropsController");
@@ -78,7 +81,6 @@ namespace Example
             GameEffect effect = Root<GameEffect>("GameEffect");
             effect.m_Camera = board;
             effect.m_GameEffectCamera = ui;
-            effect.m_Canvas = canvas;
             effect.m_SpecialAnim = special;
             effect.m_JuicyPartyFab = GamePrefab("JuicyParty");
             effect.m_ProjectilesFab = GamePrefab("Projectiles");
@@ -92,6 +94,7 @@ namespace Example
             gameUI.m_StarNotSprite = Resources.Load<Sprite>("Textures/Game/StarNot");
             Wire(gameUI);
             game.m_GameUI = gameUI;
+            Wire(Child<GamePropsUI>(canvas, "Props"));
             TargetTipUI tip = Child<TargetTipUI>(canvas, "TargetTipUI");
             tip.m_TargetUI = TargetBar(tip, "TargetUI");
             Wire(tip);
@@ -102,10 +105,32 @@ namespace Example
             game.m_LevelFailedUI = Dialog<LevelFailedUI>(canvas, "LevelFailedUI");
             game.m_EndGameUI = Dialog<LevelEndGameUI>(canvas, "LevelEndGameUI");
             game.m_QuitGameTipUI = Dialog<QuitGameTipUI>(canvas, "QuitGameTipUI");
+            game.m_LevelSettlementUI.m_LevelText.GetComponent<Localize>().mTerm = "Level_Num";
+            game.m_LevelFailedUI.m_LevelText.GetComponent<Localize>().mTerm = "Level_Num";
+            // The settlement's stars light through their animations.
+            ScoreStarUI stars = game.m_LevelSettlementUI.m_ScoreStarUI;
+            foreach (GameObject star in new[] { stars.m_LightStar1_anim, stars.m_LightStar2_anim, stars.m_LightStar3_anim })
+            {
+                star.AddComponent<Animation>();
+                star.AddComponent<ParticleSystem>();
+                star.SetActive(false);
+            }
 
+            // The board tutorials: shown by GameController on a first play of levels 1-5, 11, 16.
             TeachManager teach = Child<TeachManager>(ui, "TeachCanvas");
+            teach.gameObject.AddComponent<RectTransform>();
+            teach.mCanvas = teach.gameObject.AddComponent<Canvas>();
             teach.swapMatchController = swap;
+            teach.mTutorObj = Child<Transform>(teach, "Tutorial").gameObject;
+            teach.TeachDialog = Child<TutorialDialog>(teach.mTutorObj.transform, "CanvasDialog");
+            Wire(teach.TeachDialog);
+            teach.TopImageList = new Sprite[7];
+            for (int i = 0; i < teach.TopImageList.Length; i++)
+            {
+                teach.TopImageList[i] = Resources.Load<Sprite>("Textures/Game/Blank");
+            }
             Wire(teach);
+            Localizable(teach);
             teach.gameObject.SetActive(false);
         }
 
@@ -128,12 +153,23 @@ namespace Example
         {
             T dialog = Child<T>(parent, name);
             Wire(dialog);
-            foreach (Text text in dialog.GetComponentsInChildren<Text>(true))
+            Localizable(dialog);
+            // The show/hide animation each dialog plays.
+            FieldInfo anim = typeof(T).GetField("tipCanvasAnimObject");
+            if (anim != null)
             {
-                text.gameObject.AddComponent<Localize>();
+                ((GameObject)anim.GetValue(dialog)).AddComponent<Animation>();
             }
             dialog.gameObject.SetActive(false);
             return dialog;
+        }
+
+        static void Localizable(Component root)
+        {
+            foreach (Text text in root.GetComponentsInChildren<Text>(true))
+            {
+                text.gameObject.AddComponent<Localize>();
+            }
         }
 
         // An inspector field the component keeps private.

@@ -47,8 +47,9 @@ namespace Example
             Child<RectTransform>(snow, "smallbell_left");
             Child<RectTransform>(snow, "smallbell_right");
 
-            // The daily spinner's button (the spinner itself is its prefab field's).
+            // The daily spinner's button and the spinner it opens.
             DailySpinnerButton spinner = Child<DailySpinnerButton>(top, "DailySpinner");
+            spinner.dailySpinnerPrefab = Prefab("Prefabs/Map/DailySpinner");
             spinner.gameObject.AddComponent<Button>().onClick.AddListener(spinner.DailySpinnerButtonOnClick);
             spinner.buttonImage = spinner.gameObject.AddComponent<Image>();
             spinner.mCountdownText = Child<ControlFontSize>(spinner, "Countdown").GetComponent<Text>();

@@ -27,6 +27,11 @@ namespace Example
             ads.QuitAd = Child<IntersitialAdAdmob>(ads, "QuitAd");
             ads.QuitAd.mShowPlace = AdManager.ADShowPlace.AppQuit;
             DontDesotyObjs.GetInstance().AddObj(ads.gameObject);
+            // The store object, as ProductInfoCenter looks it up: billing, product images, shares.
+            FruitGoStore store = Root<FruitGoStore>("FruitGoStore");
+            Object.Instantiate(Prefab("Config/StoreImage"), store.transform);
+            store.gameObject.AddComponent<FBAchievementShareControl>();
+            store.gameObject.AddComponent<ProductInfoCenter>();
 
             LoadingConfig loading = Root<LoadingConfig>("LoadingConfig");
             loading.gameObject.AddComponent<Animation>();

@@ -95,8 +95,8 @@ namespace Example
         }
 
         /// <summary>
-        /// A touch on the object at that hierarchy path: its Button's onClick, or its pointer-click
-        /// handler, or OnMouseDown on a collider.
+        /// A touch on the object at that hierarchy path: its Button (or other pointer-click handler),
+        /// or OnMouseDown on a collider.
         /// </summary>
         public static void Tap(string path)
         {
@@ -105,13 +105,9 @@ namespace Example
             {
                 throw new ArgumentException("nothing active at " + path);
             }
-            Button button = go.GetComponent<Button>();
+            // A Button is a pointer-click handler: it reacts only while active and interactable.
             IPointerClickHandler handler = go.GetComponent<IPointerClickHandler>();
-            if (button != null)
-            {
-                button.onClick.Invoke();
-            }
-            else if (handler != null)
+            if (handler != null)
             {
                 handler.OnPointerClick(new PointerEventData(EventSystem.current));
             }

@@ -138,7 +138,7 @@ public class AndroidMethodUtil
 	public static string GetLastNotificatinShowTime(int id)
 	{
 		if (Application.platform != RuntimePlatform.Android)
-			return string.Empty;
+			return "0";
 		
 		return GetInstance().CallStatic<string>("LastShowNotificationTime", id);
 	}
@@ -146,7 +146,7 @@ public class AndroidMethodUtil
 	public static string GetLastNotificatinClickTime(int id)
 	{
 		if (Application.platform != RuntimePlatform.Android)
-			return string.Empty;
+			return "0";
 
 		return GetInstance().CallStatic<string>("LastShowNotificationClickedTime", id);
 	}

@@ -533,12 +533,11 @@ public class FruitGoStore : MonoBehaviour, IStoreListener
             Debug.Log("UpLoadOrderInfo Callback: true, start downLoad new Product.");
             payInfo.isUpload = "1";
             // The dictionary is read again from Easy Save on every PaymentInfoList access, so the
-            // Remove below works on the field loaded by this check, and the save reloads it before
-            // writing.
+            // Remove below works on the field loaded by this check, and that field is saved.
             if (payInfo.orderId != null && PaymentInfoList.ContainsKey(payInfo.orderId))
             {
                 paymentInfoList.Remove(payInfo.orderId);
-                ES2.Save(PaymentInfoList, "paymentInfoList");
+                ES2.Save(paymentInfoList, "paymentInfoList");
             }
             // Assumes the order just confirmed is always the head of upLoadPaymentInfo; uploads
             // run one at a time, and the next starts only after a success.
@@ -560,7 +559,7 @@ public class FruitGoStore : MonoBehaviour, IStoreListener
             if (PaymentInfoList != null && !PaymentInfoList.ContainsKey(payInfo.orderId))
             {
                 paymentInfoList.Add(payInfo.orderId, jsonStr);
-                ES2.Save(PaymentInfoList, "paymentInfoList");
+                ES2.Save(paymentInfoList, "paymentInfoList");
             }
         }
     }

@@ -200,7 +200,7 @@ public class MapTopPanelControl : MonoBehaviour
 				// This first frame is not zero-padded, e.g. 4:7; the coroutine shows 04:07 from
 				// the next tick on.
 				mHeartText.text = mMinute + ":" + mSecond;
-                StartCoroutine(waitForOneSecond());
+                StartCoroutine("waitForOneSecond");
 				mLifeAmount = GameInfoManager.CreateInstance().lifeAmount;
 				if (mLifeAmount < 5)
 				{

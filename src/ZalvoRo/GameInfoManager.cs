@@ -332,7 +332,7 @@ namespace ZalvoRo
 			int countDownSecondDis = int.Parse(ArchiveManager.GetString("LifeCountDownSecondDiff"));
 
 			// 计算体力恢复
-			int totalMin = minDiff + 60 * hourDiff + countDownMinuteDis;
+			int totalMin = minDiff + 60 * hourDiff + 24 * 60 * dayDiff + countDownMinuteDis;
 			int totalSec = secondDiff + countDownSecondDis;
 			// Whole minutes are moved out of the seconds before splitting into 20-minute steps.
 			// For example, 50 saved seconds plus 30 elapsed seconds gives 1 extra minute and 20

@@ -1,5 +1,5 @@
 // Stands in for the AppsFlyer Unity plugin (global static AppsFlyer): events are recorded for tests
-// in Events ("name|k=v;k=v"); nothing is sent.
+// in Events ("name|value", or "name|k=v;k=v" for a rich event); nothing is sent.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -42,6 +42,19 @@ namespace UnityEngine
 
     public static class Application
     {
+        static Application()
+        {
+            // A fresh player starts on the default device state.
+            EngineHost.ResetHooks += () =>
+            {
+                platform = RuntimePlatform.LinuxPlayer;
+                systemLanguage = SystemLanguage.English;
+                internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+                OpenedUrls.Clear();
+                QuitRequested = false;
+            };
+        }
+
         private static string dataFolder = Path.Combine(AppContext.BaseDirectory, "PersistentData");
 
         // Set by EngineHost.Reset.

@@ -1,0 +1,291 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using ZalvoRo;
+
+namespace Game.Tests
+{
+    // Jobs 15 (in-level props), 16 (start boosters), 17 (level-start dialog), 18 (video offer),
+    // 22 (quitting), 44 and 45 (tutorials).
+    public class ExtrasTests
+    {
+        // Boots into the map with this level passed; the level rush is over, so no event opens.
+        static Player OnMap(int highest, params string[] saved)
+        {
+            Player p = new Player(boot: false);
+            ArchiveManager.SetString("HighestPassedLevel", highest.ToString());
+            ArchiveManager.SetString(CommonDefine.LEVELRUSH_ENDTIME, DateTime.Now.AddHours(-31).ToString());
+            ArchiveManager.SetBoolean("has_show_Rejoin_dialog", true);
+            for (int i = 0; i < saved.Length; i += 2)
+            {
+                ArchiveManager.SetString(saved[i], saved[i + 1]);
+            }
+            Example.Program.Start();
+            p.Run(1.5f);
+            p.Command("tap LoadingConfig/PlayButton");
+            Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
+            return p;
+        }
+
+        static T Showing<T>() where T : BaseTipUI
+        {
+            T tip = UnityEngine.Object.FindObjectOfType<T>();
+            return tip != null && tip.IsShow ? tip : null;
+        }
+
+        // Plays the level whose start dialog is open: the boosters, Play, the targets' overlay.
+        static void Play(Player p, params string[] boosters)
+        {
+            foreach (string booster in boosters)
+            {
+                p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/" + booster);
+            }
+            p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/PlayButton");
+            p.Run(3f);
+            Assert.Equal(GameState.InGame, GameController.Instance.GetGameState());
+        }
+
+        // A swap the game's move finder offers (false from CheckNoMoreMove: a move exists).
+        static void Move(Player p)
+        {
+            Assert.False(ChessboardChecker.Instance.CheckNoMoreMove());
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            Chess a = (Chess)typeof(ChessboardChecker).GetField("mSuggestChess1", flags).GetValue(ChessboardChecker.Instance);
+            Chess b = (Chess)typeof(ChessboardChecker).GetField("mSuggestChess2", flags).GetValue(ChessboardChecker.Instance);
+            ChessboardChecker.Instance.StopSuggestionAnimation();
+            p.Command(string.Format("swap {0} {1} {2} {3}", a.chessPosition.x, a.chessPosition.y, b.chessPosition.x, b.chessPosition.y));
+        }
+
+        static int Effects(ChessEffect effect)
+        {
+            return ChessManager.Instance.gridChess.Cast<Chess>().Count(c => c != null && c.chessEffect == effect);
+        }
+
+        static int Tools(PropsEffectType type)
+        {
+            return PropsConfig.Instance.GetPropsInfo(type).propsNum;
+        }
+
+        [Fact]
+        public void LevelStartDialogStartsTheLevelWithTheChosenBooster()
+        {
+            using (Player p = OnMap(10, "6ToolAmount", "2"))
+            {
+                p.Command("tap LevelStarBtn1");
+                LevelTaskTipUI dialog = Showing<LevelTaskTipUI>();
+                Assert.Equal("Level 1", dialog.m_LevelText.text);
+                Assert.Equal("2", dialog.m_TNTProps.m_propsNumText.text);
+
+                Play(p, "TNT");
+                Assert.Equal(1, Effects(ChessEffect.TNT));
+                Assert.Equal(2, Tools(PropsEffectType.TNT));
+
+                Move(p);
+                Assert.Equal(1, Tools(PropsEffectType.TNT));
+            }
+        }
+
+        [Fact]
+        public void BoosterWithoutStockIsBoughtWithCoinsAndChosen()
+        {
+            using (Player p = OnMap(10))
+            {
+                GameInfoManager.CreateInstance().AddCoins(100);
+                p.Command("tap LevelStarBtn1");
+                p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/TNT");
+                Assert.Null(Showing<LevelTaskTipUI>());
+                LevelUI.BuyPropsTipUI buy = Showing<LevelUI.BuyPropsTipUI>();
+                Assert.Equal("Bomb Fruit", buy.m_Title.text);
+                Assert.Equal("x3", buy.m_PropsNum.text);
+
+                // Closed: back to the start dialog with nothing bought.
+                p.Command("tap CommonTipUI/BuyPropsTipUI/CloseButton");
+                Assert.NotNull(Showing<LevelTaskTipUI>());
+                Assert.Equal(0, Tools(PropsEffectType.TNT));
+
+                p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/TNT");
+                p.Command("tap CommonTipUI/BuyPropsTipUI/BuyButton");
+                Assert.Equal(40, GameInfoManager.CreateInstance().coinAmount);
+                Assert.Equal(3, Tools(PropsEffectType.TNT));
+                LevelTaskTipUI dialog = Showing<LevelTaskTipUI>();
+                Assert.True(dialog.m_TNTProps.m_SelectObj.activeSelf);
+
+                p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/PlayButton");
+                Assert.Equal("Game", SceneManager.GetActiveScene().name);
+                p.Run(3f);
+                Assert.Equal(1, Effects(ChessEffect.TNT));
+            }
+        }
+
+        [Fact]
+        public void StartBoostersAndRewardsGoOnTheBoardOnlyChosenOnesAreSpent()
+        {
+            using (Player p = OnMap(10, "2ToolAmount", "1", "6ToolAmount", "1"))
+            {
+                // A reward left from before is not the win streak's: Play drops it.
+                GameData.Instance.rewardPropsList = new List<PropsInfo> { PropsConfig.Instance.GetPropsInfo(PropsEffectType.Add3Moves) };
+                p.Command("tap LevelStarBtn1");
+                Play(p, "AddMoves", "TNT");
+                p.Run(2f);
+
+                Assert.Equal(1, Effects(ChessEffect.TNT));
+                Assert.Equal("25", GameController.Instance.m_GameUI.m_RemainMoves.text);
+                Move(p);
+                Assert.Equal(0, Tools(PropsEffectType.AddMoves));
+                Assert.Equal(0, Tools(PropsEffectType.TNT));
+                Assert.Equal("24", GameController.Instance.m_GameUI.m_RemainMoves.text);
+            }
+        }
+
+        // Level 1 played and failed once this session (as its failure dialog counts it), then
+        // started again.
+        static Player ReplayAfterAFailure()
+        {
+            Player p = OnMap(10);
+            p.Command("tap LevelStarBtn1");
+            Play(p);
+            GameInfoManager.CreateInstance().WhichLevelFail(1);
+            GameData.Instance.LoadSence(SenceType.Game);
+            p.Run(3f);
+            return p;
+        }
+
+        [Fact]
+        public void VideoOfferAfterAFailureGivesStartingBoosters()
+        {
+            using (Player p = ReplayAfterAFailure())
+            {
+                Assert.NotNull(Showing<FailWatchVideoUI>());
+                Assert.Equal(GameState.Ready, GameController.Instance.GetGameState());
+
+                p.Command("tap CommonTipUI/CommonCanvas/FailWatchVideoUI/Dialog/ClaimButton");
+                p.Run(2f);
+
+                Assert.Null(Showing<FailWatchVideoUI>());
+                Assert.Equal(GameState.InGame, GameController.Instance.GetGameState());
+                List<PropsInfo> rewards = GameData.Instance.rewardPropsList;
+                Assert.NotEmpty(rewards);
+                int moves = 20 + rewards.Sum(r => r.effectType == PropsEffectType.AddMoves ? 5 : r.effectType == PropsEffectType.Add3Moves ? 3 : 0);
+                int pieces = ChessManager.Instance.gridChess.Cast<Chess>().Count(c => c != null && c.chessEffect != ChessEffect.Normal);
+                Assert.Equal(moves.ToString(), GameController.Instance.m_GameUI.m_RemainMoves.text);
+                Assert.Equal(rewards.Count(r => r.effectType != PropsEffectType.AddMoves && r.effectType != PropsEffectType.Add3Moves), pieces);
+            }
+        }
+
+        [Fact]
+        public void ClosingTheVideoOfferStartsPlainly()
+        {
+            using (Player p = ReplayAfterAFailure())
+            {
+                p.Command("tap CommonTipUI/CommonCanvas/FailWatchVideoUI/Dialog/CloseButton");
+
+                Assert.Equal(GameState.InGame, GameController.Instance.GetGameState());
+                Assert.Equal("20", GameController.Instance.m_GameUI.m_RemainMoves.text);
+                Assert.True(GameData.Instance.rewardPropsList == null || GameData.Instance.rewardPropsList.Count == 0);
+            }
+        }
+
+        [Fact]
+        public void QuittingALevelAfterAMoveKeepsTheLifeSpentBeforeCostsNothing()
+        {
+            using (Player p = OnMap(10))
+            {
+                p.Command("tap LevelStarBtn1");
+                Play(p);
+                // The menu's quit item: no move yet, so straight back to the map.
+                GameController.Instance.ShowQuitGame(true);
+                p.Run(1f);
+                Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
+                Assert.Equal(5, GameInfoManager.CreateInstance().lifeAmount);
+
+                p.Command("tap LevelStarBtn1");
+                Play(p);
+                Move(p);
+                Assert.Equal(4, GameInfoManager.CreateInstance().lifeAmount);
+                GameController.Instance.ShowQuitGame(true);
+                p.Run(0.5f);
+                QuitGameTipUI quit = Showing<QuitGameTipUI>();
+                Assert.True(quit.m_QuitBtnHeartBreak.gameObject.activeSelf);
+                p.Command("tap UICamera/GameCanvas/QuitGameTipUI/m_QuitButton");
+
+                Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
+                Assert.Equal(4, GameInfoManager.CreateInstance().lifeAmount);
+            }
+        }
+
+        [Fact]
+        public void BackOnTheMapAsksBeforeLeaving()
+        {
+            using (Player p = OnMap(10))
+            {
+                Input.PressKey(KeyCode.Escape);
+                p.Run(1f);
+                QuitGameTipUI exit = Showing<QuitGameTipUI>();
+                Assert.Equal("Keep playing", exit.m_ReplayButton.GetComponentInChildren<Text>().text);
+                Assert.True(exit.m_DialogText.gameObject.activeSelf);
+                Assert.False(exit.m_Remark.gameObject.activeSelf);
+
+                p.Command("tap CommonTipUI/ExitConfirmTipUI/Background/ReplayButton");
+                Assert.Null(Showing<QuitGameTipUI>());
+                Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
+            }
+        }
+
+        [Fact]
+        public void BombUnlockLevelTeachesTheBoosterWithThreeFree()
+        {
+            using (Player p = OnMap(8))
+            {
+                p.Command("tap LevelStarBtn9");
+                LevelTaskTipUI dialog = Showing<LevelTaskTipUI>();
+                Assert.Equal(3, Tools(PropsEffectType.TNT));
+                Assert.True(TeachPropsManager.Instance.mDialogObj.gameObject.activeSelf);
+                Assert.Equal("Is it hard? Start with a Bomb Fruit on your board", TeachPropsManager.Instance.mDialogObj.TeachText.text);
+
+                // Neither Close nor Play work until the booster is chosen.
+                p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/CloseButton");
+                p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/PlayButton");
+                Assert.Same(dialog, Showing<LevelTaskTipUI>());
+                Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
+
+                p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/TNT");
+                Assert.False(TeachPropsManager.Instance.mDialogObj.gameObject.activeSelf);
+                p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/PlayButton");
+                Assert.Equal("Game", SceneManager.GetActiveScene().name);
+                Assert.Equal("2", ArchiveManager.GetString("TNT_HasTeach"));
+                Assert.Equal("2", ArchiveManager.GetString("TNT_HasTeach_GiveCoin"));
+            }
+        }
+
+        [Fact]
+        public void FirstLevelTutorialAllowsOnlyItsSwapThenIsPassed()
+        {
+            using (Player p = new Player())
+            {
+                p.Run(1.5f);
+                p.Command("tap LoadingConfig/PlayButton");
+                p.Run(3f);
+                Assert.True(TeachManager.Instance.isInTeach);
+                Assert.Equal(TeachManager.GuideLv.LV1, TeachManager.Instance.GetCurrentGuideLv());
+
+                // Another swap that would match is refused.
+                p.Command("swap 4 0 4 1");
+                Assert.Equal(0, GameController.Instance.useMoves);
+
+                p.Command("swap 3 4 4 4");
+                Assert.Equal(1, GameController.Instance.useMoves);
+                Assert.NotEqual("2", ArchiveManager.GetString("lv1TeachPassed"));
+
+                // Once the board settles, the closing hint offers OK.
+                p.Run(3f);
+                p.Command("tap UICamera/TeachCanvas/Tutorial/CanvasDialog/SkipButton");
+                Assert.Equal("2", ArchiveManager.GetString("lv1TeachPassed"));
+                Assert.False(TeachManager.Instance.isInTeach);
+            }
+        }
+    }
+}
