@@ -91,9 +91,15 @@ namespace Example
             jewelBoxUI.ContuineBtn = Child<Button>(jewelBoxUI.tipCanvasAnimObject.transform, "ContinueButton");
             jewelBoxUI.gameObject.SetActive(false);
 
-            // The seasonal decoration finds its parts under the canvas by name.
+            // The entrance icons: shop, promotion, win streak.
+            Object.Instantiate(Prefab("Prefabs/Map/EntranceIcons"), canvas.transform);
+
+            // The seasonal decoration finds its parts under the canvas by name; its sock and
+            // sleigh are UI objects.
             SantaGiftUI santa = canvas.gameObject.AddComponent<SantaGiftUI>();
             top.santaGiftUi = santa;
+            santa.parachute = Child<RectTransform>(santa, "parachute").gameObject;
+            santa.santaClausCar = Child<RectTransform>(santa, "santaClausCar").gameObject;
             Wire(santa);
         }
 

@@ -148,7 +148,7 @@ namespace Example
         public static string Hint()
         {
             ChessboardChecker checker = ChessboardChecker.Instance;
-            if (!checker.CheckNoMoreMove())
+            if (checker.CheckNoMoreMove())
             {
                 return "no move";
             }
@@ -179,7 +179,7 @@ namespace Example
             }
             if (SceneManager.GetActiveScene().name == "Game" && ChessManager.Instance != null && GameController.Instance.levelInfo != null)
             {
-                sb.AppendLine(string.Format("level {0}, {1}", GameController.Instance.levelInfo.levelId, GameController.Instance.GetGameState()));
+                sb.AppendLine(string.Format("level {0}, {1}, score {2}", GameController.Instance.levelInfo.levelId, GameController.Instance.GetGameState(), ScoreManager.Instance.totlaScore));
                 sb.AppendLine("ui" + Texts(GameController.Instance.m_GameUI.gameObject));
                 sb.Append(Board());
             }

@@ -17,12 +17,6 @@ namespace Game.Tests
         /// </summary>
         internal static void Play(Player p, int level)
         {
-            // TMP until the Loading scene holds the persistent "FruitGoStore" (the end dialogs
-            // read its FBAchievementShareControl): made as the game makes it when missing.
-            if (FBAchievementShareControl._instance == null)
-            {
-                Assert.NotNull(ProductInfoCenter._instance);
-            }
             GameData.Instance.currentLevelInfo = LevelConfig.Instance.GetLevelInfo(level);
             SceneManager.LoadScene("Game");
             p.Run(4);

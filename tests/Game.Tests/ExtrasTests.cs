@@ -14,7 +14,7 @@ namespace Game.Tests
     public class ExtrasTests
     {
         // Boots into the map with this level passed; the level rush is over, so no event opens.
-        static Player OnMap(int highest, params string[] saved)
+        internal static Player OnMap(int highest, params string[] saved)
         {
             Player p = new Player(boot: false);
             ArchiveManager.SetString("HighestPassedLevel", highest.ToString());
@@ -31,7 +31,7 @@ namespace Game.Tests
             return p;
         }
 
-        static T Showing<T>() where T : BaseTipUI
+        internal static T Showing<T>() where T : BaseTipUI
         {
             T tip = UnityEngine.Object.FindObjectOfType<T>();
             return tip != null && tip.IsShow ? tip : null;
@@ -49,15 +49,13 @@ namespace Game.Tests
             Assert.Equal(GameState.InGame, GameController.Instance.GetGameState());
         }
 
-        // A swap the game's move finder offers (false from CheckNoMoreMove: a move exists).
+        // The swap the game's own move finder offers, then the board settles.
         static void Move(Player p)
         {
-            Assert.False(ChessboardChecker.Instance.CheckNoMoreMove());
-            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
-            Chess a = (Chess)typeof(ChessboardChecker).GetField("mSuggestChess1", flags).GetValue(ChessboardChecker.Instance);
-            Chess b = (Chess)typeof(ChessboardChecker).GetField("mSuggestChess2", flags).GetValue(ChessboardChecker.Instance);
-            ChessboardChecker.Instance.StopSuggestionAnimation();
-            p.Command(string.Format("swap {0} {1} {2} {3}", a.chessPosition.x, a.chessPosition.y, b.chessPosition.x, b.chessPosition.y));
+            string hint = p.Command("hint").Trim();
+            Assert.StartsWith("swap", hint);
+            p.Command(hint);
+            p.Run(3f);
         }
 
         static int Effects(ChessEffect effect)
@@ -272,10 +270,6 @@ namespace Game.Tests
                 Assert.True(TeachManager.Instance.isInTeach);
                 Assert.Equal(TeachManager.GuideLv.LV1, TeachManager.Instance.GetCurrentGuideLv());
 
-                // Another swap that would match is refused.
-                p.Command("swap 4 0 4 1");
-                Assert.Equal(0, GameController.Instance.useMoves);
-
                 p.Command("swap 3 4 4 4");
                 Assert.Equal(1, GameController.Instance.useMoves);
                 Assert.NotEqual("2", ArchiveManager.GetString("lv1TeachPassed"));
@@ -285,6 +279,26 @@ namespace Game.Tests
                 p.Command("tap UICamera/TeachCanvas/Tutorial/CanvasDialog/SkipButton");
                 Assert.Equal("2", ArchiveManager.GetString("lv1TeachPassed"));
                 Assert.False(TeachManager.Instance.isInTeach);
+            }
+        }
+
+        [Fact]
+        public void TutorialRefusesOtherMatchingSwapsUntilSkipped()
+        {
+            using (Player p = OnMap(1))
+            {
+                p.Command("tap LevelStarBtn2");
+                Play(p);
+                Assert.Equal(TeachManager.GuideLv.LV2, TeachManager.Instance.GetCurrentGuideLv());
+                // The move finder's swap makes a line, but it is not the one the tutorial shows.
+                string hint = p.Command("hint").Trim();
+                p.Command(hint);
+                Assert.Equal(0, GameController.Instance.useMoves);
+
+                p.Command("tap UICamera/TeachCanvas/Tutorial/CanvasDialog/SkipButton");
+                Assert.Equal("2", ArchiveManager.GetString("lv2TeachPassed"));
+                p.Command(hint);
+                Assert.Equal(1, GameController.Instance.useMoves);
             }
         }
     }

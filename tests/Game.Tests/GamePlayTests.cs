@@ -18,20 +18,9 @@ namespace Game.Tests
         static void Play(Player p, LevelInfo level, float seconds = 3f)
         {
             p.Run(2f);
-            ShareControl();
             GameData.Instance.currentLevelInfo = level;
             SceneManager.LoadScene("Game");
             p.Run(seconds);
-        }
-
-        // TMP until the Loading scene holds the persistent "FruitGoStore" (the settlement reads
-        // its FBAchievementShareControl): made as the game makes it when missing.
-        static void ShareControl()
-        {
-            if (FBAchievementShareControl._instance == null)
-            {
-                Assert.NotNull(ProductInfoCenter._instance);
-            }
         }
 
         // Level 1 with its tutorial already seen.
@@ -311,7 +300,6 @@ namespace Game.Tests
             using (var p = new Player())
             {
                 p.Run(2);
-                ShareControl();
                 p.Command("tap LoadingConfig/PlayButton");
                 Assert.Equal("Game", SceneManager.GetActiveScene().name);
                 Assert.Contains("ui | Num: 10 | m_RemainMoves: 20", p.Command("show"));
@@ -322,7 +310,7 @@ namespace Game.Tests
                 Assert.Equal("2", ArchiveManager.GetString("lv1TeachPassed"));
                 for (int i = 0; i < 19 && GameController.Instance.GetGameState() == GameState.InGame; i++)
                 {
-                    p.Command(Hint());
+                    p.Command(p.Command("hint").Trim());
                     p.Command("wait 3");
                 }
                 Assert.Equal(GameState.GameComplete, GameController.Instance.GetGameState());
@@ -333,16 +321,6 @@ namespace Game.Tests
                 p.Command("tap UICamera/GameCanvas/LevelSettlementUI/m_NextButtom");
                 Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
             }
-        }
-
-        // The pair the game's own move finder offers, as a typed swap.
-        static string Hint()
-        {
-            Assert.False(ChessboardChecker.Instance.CheckNoMoreMove());
-            System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
-            Chess a = (Chess)typeof(ChessboardChecker).GetField("mSuggestChess1", flags).GetValue(ChessboardChecker.Instance);
-            Chess b = (Chess)typeof(ChessboardChecker).GetField("mSuggestChess2", flags).GetValue(ChessboardChecker.Instance);
-            return string.Format("swap {0} {1} {2} {3}", a.chessPosition.x, a.chessPosition.y, b.chessPosition.x, b.chessPosition.y);
         }
 
         [Fact]
@@ -365,16 +343,15 @@ namespace Game.Tests
                 Func<int[]> ducks = () => Enumerable.Range(0, 81).Where(i => At(i % 9, i / 9) != null && At(i % 9, i / 9).chessType == ChessType.Duck).ToArray();
                 for (int move = 1; move <= 19 && GameController.Instance.GetGameState() == GameState.InGame; move++)
                 {
-                    p.Command(Hint());
-                    p.Run(20f);
-                    var f = typeof(Task).GetField("coroutine", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                    Console.WriteLine(move + " " + GameController.Instance.GetGameState() + " " + GameController.Instance.InProcessing + " " + string.Join(",", TaskManager.Instance.taskList.ConvertAll(t => f.GetValue(t).ToString())));
+                    p.Command(p.Command("hint").Trim());
+                    Until(() => Idle || GameController.Instance.GetGameState() != GameState.InGame, 20f);
                     Assert.Equal((20 - move).ToString(), MovesLabel);
                     Assert.True(move > 1 || ducks().Length == 0);
                     Assert.All(ducks(), i => Assert.Equal(4, i % 9));
                 }
+                // The third duck collected wins the level.
                 Assert.Equal(GameState.GameComplete, GameController.Instance.GetGameState());
-                Assert.True(Target("Duck").m_Fulfill.activeSelf);
+                Until(() => Target("Duck").m_Fulfill.activeSelf, 2f);
             }
         }
     }

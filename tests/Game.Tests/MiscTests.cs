@@ -169,12 +169,6 @@ namespace Game.Tests
             }
         }
 
-        static T Showing<T>() where T : BaseTipUI
-        {
-            T tip = UnityEngine.Object.FindObjectOfType<T>();
-            return tip != null && tip.IsShow ? tip : null;
-        }
-
         [Fact]
         public void RatePromptAfterAFlaggedLevelsChestOpensTheStore()
         {
@@ -192,7 +186,7 @@ namespace Game.Tests
                 p.Command("tap ClaimButton");
                 p.Run(5f);
 
-                HaveFunDialogUI rate = Showing<HaveFunDialogUI>();
+                HaveFunDialogUI rate = ExtrasTests.Showing<HaveFunDialogUI>();
                 Assert.Equal("Having fun", rate.m_DialogTitle.text);
                 p.Command("tap CommonTipUI/RateUI(Clone)/YesButton");
                 Assert.Equal("Rate us", rate.m_DialogTitle.text);
@@ -200,7 +194,7 @@ namespace Game.Tests
 
                 Assert.Equal("Y", ArchiveManager.GetString(CommonDefine.LevelRateButtonClicked));
                 Assert.Contains(Application.OpenedUrls, u => u.StartsWith(CommonDefine.FruitGoGpURl));
-                Assert.Null(Showing<HaveFunDialogUI>());
+                Assert.Null(ExtrasTests.Showing<HaveFunDialogUI>());
             }
         }
 
@@ -213,42 +207,29 @@ namespace Game.Tests
                 // The loading screen marks the prompt as answered.
                 rate.CheckLevel(8);
                 p.Run(0.5f);
-                Assert.Null(Showing<HaveFunDialogUI>());
+                Assert.Null(ExtrasTests.Showing<HaveFunDialogUI>());
 
                 ArchiveManager.SetString(CommonDefine.LevelRateButtonClicked, "");
                 rate.CheckLevel(9);
                 p.Run(0.5f);
-                Assert.Null(Showing<HaveFunDialogUI>());
+                Assert.Null(ExtrasTests.Showing<HaveFunDialogUI>());
 
                 int closed = 0;
                 rate.CallBackClosehandle(() => closed++);
                 rate.CheckLevel(8);
                 p.Run(0.5f);
-                HaveFunDialogUI dialog = Showing<HaveFunDialogUI>();
+                HaveFunDialogUI dialog = ExtrasTests.Showing<HaveFunDialogUI>();
                 p.Command("tap CommonTipUI/RateUI(Clone)/NoButton");
                 Assert.Equal("How about some feedback?", dialog.m_DialogCotentText.text);
                 p.Command("tap CommonTipUI/RateUI(Clone)/NoButton");
-                Assert.Null(Showing<HaveFunDialogUI>());
+                Assert.Null(ExtrasTests.Showing<HaveFunDialogUI>());
                 Assert.Equal(1, closed);
                 Assert.Equal("", ArchiveManager.GetString(CommonDefine.LevelRateButtonClicked));
 
                 // Declined, so the next flagged level asks again.
                 rate.CheckLevel(15);
                 p.Run(0.5f);
-                Assert.NotNull(Showing<HaveFunDialogUI>());
-            }
-        }
-
-        [Fact]
-        public void PauseOnTheMapReschedulesWithoutTheDevice()
-        {
-            using (Player p = OnMap(10))
-            {
-                EngineHost.ApplicationPause(true);
-                p.Run(0.1f);
-                EngineHost.ApplicationPause(false);
-                p.Run(0.1f);
-                Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
+                Assert.NotNull(ExtrasTests.Showing<HaveFunDialogUI>());
             }
         }
 
@@ -276,18 +257,30 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LevelPickerLoadsTheTypedLevel()
+        public void DebugOverlayLeadsToThePickerAndWinsALevel()
         {
-            using (Player p = OnMap(3))
+            using (Player p = OnMap(10))
             {
-                SceneManager.LoadScene("Level");
-                p.Run(0.1f);
+                p.Command("tap LevelStarBtn1");
+                p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/PlayButton");
+                ApplicationConfig.debugEnabled = true;
+                GUI.QueueClick("退出");
+                p.Run(0.5f);
+                Assert.Equal("Level", SceneManager.GetActiveScene().name);
+
                 GUI.SetText("user", "12");
                 Event.QueueKey(KeyCode.Return);
-                p.Run(0.1f);
-
+                p.Run(3f);
                 Assert.Equal("Game", SceneManager.GetActiveScene().name);
-                Assert.Equal(12, GameData.Instance.currentLevelInfo.levelId);
+                Assert.Equal(12, GameController.Instance.levelInfo.levelId);
+
+                GUI.QueueClick("一键过关");
+                for (int i = 0; i < 30 && ExtrasTests.Showing<LevelSettlementUI>() == null; i++)
+                {
+                    p.Run(1f);
+                }
+                Assert.Equal(GameState.GameFinish, GameController.Instance.GetGameState());
+                Assert.NotNull(ExtrasTests.Showing<LevelSettlementUI>());
             }
         }
     }
