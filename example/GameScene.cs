@@ -116,6 +116,17 @@ namespace Example
                 star.SetActive(false);
             }
 
+            // The in-level boosters' bar, and their first-use tutorial (PropsItemUI opens it).
+            Wire(Child<GamePropsUI>(canvas, "Props"));
+            TeachInSidePropsManager propsTeach = Child<TeachInSidePropsManager>(ui, "TeachInSidePropsCanvas");
+            propsTeach.gameObject.AddComponent<RectTransform>();
+            Wire(propsTeach);
+            Localizable(propsTeach);
+            propsTeach.gameObject.SetActive(false);
+
+            // The menu: in a level its third item quits the level.
+            Menu(canvas, "Menu").isPlayGame = true;
+
             // The board tutorials: shown by GameController on a first play of levels 1-5, 11, 16.
             TeachManager teach = Child<TeachManager>(ui, "TeachCanvas");
             teach.gameObject.AddComponent<RectTransform>();

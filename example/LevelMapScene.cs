@@ -61,19 +61,8 @@ namespace Example
             Child<Image>(goTo, "Snow");
 
             // The bottom menu: its panel slides up with the items.
-            MenuControl menu = Child<MenuControl>(canvas, "BottomMenu");
-            Image menuBg = Child<Image>(menu, "MenuBg");
-            Child<Image>(Child<Image>(menuBg, "Image"), "Snow");
-            menu.mMenuBgObj = menuBg.gameObject;
-            Image items = Child<Image>(menuBg, "MenuItems");
-            menu.mMenuItemsObj = items.gameObject;
-            MapButton<Image>(items, "SoundButton", menu.SoundOnClick);
-            MapButton<Image>(items, "MusicButton", menu.MusicOnClick);
-            MapButton<Image>(items, "FeedbackButton", menu.FeedbackOnClick);
-            MapButton<Image>(items, "FacebookButton", menu.FBLoginOnClick);
-            menu.mMenuButton = MapButton<Button>(menu, "MenuButton", menu.MenuOnClick);
-            menu.mBackground = MapButton<Image>(menu, "Background", menu.BackgroundOnClick).gameObject;
-            menu.mBackground.SetActive(false);
+            MenuControl menu = Menu(canvas, "BottomMenu");
+            Child<Image>(Child<Image>(menu.mMenuBgObj.GetComponent<Image>(), "Image"), "Snow");
             top.mMenuObj = menu.gameObject;
             top.mLeavingView = new GameObject("LeavingView");
             top.mLeavingView.transform.SetParent(canvas.transform, false);
@@ -94,6 +83,15 @@ namespace Example
             // The entrance icons: shop, promotion, win streak.
             Object.Instantiate(Prefab("Prefabs/Map/EntranceIcons"), canvas.transform);
 
+            // The cross-promotion icon and the popup it opens.
+            SweetHug sweetHug = Child<SweetHug>(canvas, "SweetHug");
+            sweetHug.gameObject.AddComponent<Button>().onClick.AddListener(sweetHug.ShowSweetHugAd);
+            SweetHugUI sweetHugTip = Child<SweetHugUI>(canvas, "SweetHugTip");
+            Wire(sweetHugTip);
+            sweetHugTip.tipCanvasAnimObject.AddComponent<Animation>();
+            sweetHugTip.gameObject.SetActive(false);
+            sweetHug.tipSweetHug = sweetHugTip.gameObject;
+
             // The seasonal decoration finds its parts under the canvas by name; its sock and
             // sleigh are UI objects.
             SantaGiftUI santa = canvas.gameObject.AddComponent<SantaGiftUI>();
@@ -101,6 +99,26 @@ namespace Example
             santa.parachute = Child<RectTransform>(santa, "parachute").gameObject;
             santa.santaClausCar = Child<RectTransform>(santa, "santaClausCar").gameObject;
             Wire(santa);
+        }
+
+        /// <summary>
+        /// The settings menu (map and level): its button, and the panel that slides up with the items.
+        /// </summary>
+        static MenuControl Menu(Component parent, string name)
+        {
+            MenuControl menu = Child<MenuControl>(parent, name);
+            Image menuBg = Child<Image>(menu, "MenuBg");
+            menu.mMenuBgObj = menuBg.gameObject;
+            Image items = Child<Image>(menuBg, "MenuItems");
+            menu.mMenuItemsObj = items.gameObject;
+            MapButton<Image>(items, "SoundButton", menu.SoundOnClick);
+            MapButton<Image>(items, "MusicButton", menu.MusicOnClick);
+            MapButton<Image>(items, "FeedbackButton", menu.FeedbackOnClick);
+            MapButton<Image>(items, "FacebookButton", menu.FBLoginOnClick);
+            menu.mMenuButton = MapButton<Button>(menu, "MenuButton", menu.MenuOnClick);
+            menu.mBackground = MapButton<Image>(menu, "Background", menu.BackgroundOnClick).gameObject;
+            menu.mBackground.SetActive(false);
+            return menu;
         }
 
         /// <summary>

@@ -173,10 +173,9 @@ namespace Example
             sb.AppendLine("scene " + SceneManager.GetActiveScene().name);
             GameInfoManager info = GameInfoManager.CreateInstance();
             sb.AppendLine(string.Format("coins {0}, lives {1}", info.coinAmount, info.lifeAmount));
-            foreach (BaseTipUI tip in UnityEngine.Object.FindObjectsOfType<BaseTipUI>())
-            {
-                sb.AppendLine("dialog " + tip.name + Texts(tip.gameObject));
-            }
+            Dialogs<BaseTipUI>(sb, "dialog ");
+            Dialogs<LevelCompletedTipUI>(sb, "dialog ");
+            Dialogs<TutorialDialog>(sb, "tutorial ");
             if (SceneManager.GetActiveScene().name == "Game" && ChessManager.Instance != null && GameController.Instance.levelInfo != null)
             {
                 sb.AppendLine(string.Format("level {0}, {1}, score {2}", GameController.Instance.levelInfo.levelId, GameController.Instance.GetGameState(), ScoreManager.Instance.totlaScore));
@@ -184,6 +183,14 @@ namespace Example
                 sb.Append(Board());
             }
             return sb.ToString();
+        }
+
+        static void Dialogs<T>(StringBuilder sb, string label) where T : Component
+        {
+            foreach (T tip in UnityEngine.Object.FindObjectsOfType<T>())
+            {
+                sb.AppendLine(label + tip.name + Texts(tip.gameObject));
+            }
         }
 
         static string Texts(GameObject root)

@@ -1,5 +1,5 @@
 // Stands in for the game's own server as a process: starts GameServer.Server on GAME_SERVER_PORT
-// (default 5123), prints its URL and runs until stdin closes or Ctrl-C.
+// (default 5123), prints its URL and runs until Ctrl-C or the process is stopped.
 using System;
 using System.Threading;
 
@@ -24,15 +24,6 @@ namespace GameServer
                     e.Cancel = true;
                     done.Set();
                 };
-                Thread input = new Thread(() =>
-                {
-                    while (Console.In.ReadLine() != null)
-                    {
-                    }
-                    done.Set();
-                });
-                input.IsBackground = true;
-                input.Start();
                 done.Wait();
             }
             return 0;

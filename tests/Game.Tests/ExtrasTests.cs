@@ -77,6 +77,10 @@ namespace Game.Tests
                 LevelTaskTipUI dialog = Showing<LevelTaskTipUI>();
                 Assert.Equal("Level 1", dialog.m_LevelText.text);
                 Assert.Equal("2", dialog.m_TNTProps.m_propsNumText.text);
+                p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/CloseButton");
+                Assert.Null(Showing<LevelTaskTipUI>());
+                p.Command("tap LevelStarBtn1");
+                Assert.Equal("Level 1", dialog.m_LevelText.text);
 
                 Play(p, "TNT");
                 Assert.Equal(1, Effects(ChessEffect.TNT));
@@ -195,8 +199,8 @@ namespace Game.Tests
                 p.Command("tap LevelStarBtn1");
                 Play(p);
                 // The menu's quit item: no move yet, so straight back to the map.
-                GameController.Instance.ShowQuitGame(true);
-                p.Run(1f);
+                p.Command("tap UICamera/GameCanvas/Menu/MenuButton");
+                p.Command("tap UICamera/GameCanvas/Menu/MenuBg/MenuItems/FeedbackButton");
                 Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
                 Assert.Equal(5, GameInfoManager.CreateInstance().lifeAmount);
 
@@ -204,8 +208,8 @@ namespace Game.Tests
                 Play(p);
                 Move(p);
                 Assert.Equal(4, GameInfoManager.CreateInstance().lifeAmount);
-                GameController.Instance.ShowQuitGame(true);
-                p.Run(0.5f);
+                p.Command("tap UICamera/GameCanvas/Menu/MenuButton");
+                p.Command("tap UICamera/GameCanvas/Menu/MenuBg/MenuItems/FeedbackButton");
                 QuitGameTipUI quit = Showing<QuitGameTipUI>();
                 Assert.True(quit.m_QuitBtnHeartBreak.gameObject.activeSelf);
                 p.Command("tap UICamera/GameCanvas/QuitGameTipUI/m_QuitButton");

@@ -8,8 +8,8 @@ using ZalvoRo;
 
 namespace Game.Tests
 {
-    // Jobs 46 (language and fonts), 47 (sound, music, settings), 48 (rate prompt, cross-promotion),
-    // 49 (notifications, Android bridge) and 50 (debug tools).
+    // Jobs 46 (language and fonts), 47 (sound, music, settings), 48 (rate prompt) and 50 (debug
+    // tools).
     public class MiscTests
     {
         // Boots into the map with this level passed; the level rush is over, so no event opens.
@@ -230,6 +230,21 @@ namespace Game.Tests
                 rate.CheckLevel(15);
                 p.Run(0.5f);
                 Assert.NotNull(ExtrasTests.Showing<HaveFunDialogUI>());
+            }
+        }
+
+        [Fact]
+        public void CrossPromotionIconOpensTheOtherAppsStorePage()
+        {
+            using (Player p = OnMap(10))
+            {
+                Application.OpenedUrls.Clear();
+                p.Command("tap Canvas/SweetHug");
+                Assert.True(GameObject.Find("Canvas/SweetHugTip").activeSelf);
+
+                p.Command("tap Canvas/SweetHugTip/PlayNowButton");
+                Assert.Null(GameObject.Find("Canvas/SweetHugTip"));
+                Assert.Contains("utm_medium%3DMap", Assert.Single(Application.OpenedUrls));
             }
         }
 

@@ -52,8 +52,13 @@ namespace I2.Loc
             }
         }
 
+        private string filledTerm;
+        private string filledLanguage;
+
         private void Fill()
         {
+            filledTerm = mTerm;
+            filledLanguage = LocalizationManager.CurrentLanguage;
             Text text = GetComponent<Text>();
             string translation = LocalizationManager.GetTranslation(mTerm);
             if (text != null && translation != null)
@@ -68,7 +73,12 @@ namespace I2.Loc
             {
                 LocalizationManager.Active.Add(this);
             }
-            Fill();
+            // Enabled again, it fills the text only if the term or language changed since: text a
+            // script set while the object was hidden (a formatted term) stays.
+            if (filledTerm != mTerm || filledLanguage != LocalizationManager.CurrentLanguage)
+            {
+                Fill();
+            }
         }
 
         private void OnDisable()

@@ -8,6 +8,9 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         [SerializeField] private bool m_PlayAutomatically = true;
+        // Seconds a play lasts (a prefab may set it: the clips themselves are absent).
+        [SerializeField] private float m_Length;
+        [NonSerialized] private float m_PlayedAt = float.NegativeInfinity;
 
         // Clip names passed to Play, in order; "" for the default clip.
         [NonSerialized] public List<string> PlayedClips = new List<string>();
@@ -20,20 +23,22 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return false; }
+            get { return Time.time < m_PlayedAt + m_Length; }
         }
 
         // Returns false, as Unity does when the clip cannot be played.
         public bool Play()
         {
             PlayedClips.Add(string.Empty);
-            return false;
+            m_PlayedAt = Time.time;
+            return m_Length > 0;
         }
 
         public bool Play(string animation)
         {
             PlayedClips.Add(animation);
-            return false;
+            m_PlayedAt = Time.time;
+            return m_Length > 0;
         }
 
         // Nothing plays, so there is nothing to stop.
