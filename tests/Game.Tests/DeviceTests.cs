@@ -17,7 +17,7 @@ namespace Game.Tests
         public void SpendingALifeSchedulesTheLivesFullNotification()
         {
             // 3 lives, 16:30 into the next one: 3:30 left.
-            using (Player p = ExtrasTests.OnMap(10, "LifeAmount", "3", "LifeCheckedTimeStamp", DateTime.Now.ToString(),
+            using (Player p = Player.OnMap(10, "LifeAmount", "3", "LifeCheckedTimeStamp", DateTime.Now.ToString(),
                 "LifeCountDownMinuteDiff", "16", "LifeCountDownSecondDiff", "30"))
             {
                 PlayerPrefs.SetInt(CommonDefine.NOTICE, 1);
@@ -42,7 +42,7 @@ namespace Game.Tests
         [Fact]
         public void PauseOnTheMapSchedulesTheReturnReminder()
         {
-            using (Player p = ExtrasTests.OnMap(3))
+            using (Player p = Player.OnMap(3))
             {
                 AndroidJavaObject.Calls.Clear();
                 EngineHost.ApplicationPause(true);
@@ -78,7 +78,7 @@ namespace Game.Tests
         [Fact]
         public void QuitOnTheMapClosesTheApp()
         {
-            using (Player p = ExtrasTests.OnMap(10))
+            using (Player p = Player.OnMap(10))
             {
                 Input.PressKey(KeyCode.Escape);
                 p.Run(1f);

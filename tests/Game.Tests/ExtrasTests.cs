@@ -13,30 +13,6 @@ namespace Game.Tests
     // 22 (quitting), 44 and 45 (tutorials).
     public class ExtrasTests
     {
-        // Boots into the map with this level passed; the level rush is over, so no event opens.
-        internal static Player OnMap(int highest, params string[] saved)
-        {
-            Player p = new Player(boot: false);
-            ArchiveManager.SetString("HighestPassedLevel", highest.ToString());
-            ArchiveManager.SetString(CommonDefine.LEVELRUSH_ENDTIME, DateTime.Now.AddHours(-31).ToString());
-            ArchiveManager.SetBoolean("has_show_Rejoin_dialog", true);
-            for (int i = 0; i < saved.Length; i += 2)
-            {
-                ArchiveManager.SetString(saved[i], saved[i + 1]);
-            }
-            Example.Program.Start();
-            p.Run(1.5f);
-            p.Command("tap LoadingConfig/PlayButton");
-            Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
-            return p;
-        }
-
-        internal static T Showing<T>() where T : BaseTipUI
-        {
-            T tip = UnityEngine.Object.FindObjectOfType<T>();
-            return tip != null && tip.IsShow ? tip : null;
-        }
-
         // Plays the level whose start dialog is open: the boosters, Play, the targets' overlay.
         static void Play(Player p, params string[] boosters)
         {
@@ -71,14 +47,14 @@ namespace Game.Tests
         [Fact]
         public void LevelStartDialogStartsTheLevelWithTheChosenBooster()
         {
-            using (Player p = OnMap(10, "6ToolAmount", "2"))
+            using (Player p = Player.OnMap(10, "6ToolAmount", "2"))
             {
                 p.Command("tap LevelStarBtn1");
-                LevelTaskTipUI dialog = Showing<LevelTaskTipUI>();
+                LevelTaskTipUI dialog = Player.Showing<LevelTaskTipUI>();
                 Assert.Equal("Level 1", dialog.m_LevelText.text);
                 Assert.Equal("2", dialog.m_TNTProps.m_propsNumText.text);
                 p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/CloseButton");
-                Assert.Null(Showing<LevelTaskTipUI>());
+                Assert.Null(Player.Showing<LevelTaskTipUI>());
                 p.Command("tap LevelStarBtn1");
                 Assert.Equal("Level 1", dialog.m_LevelText.text);
 
@@ -94,26 +70,26 @@ namespace Game.Tests
         [Fact]
         public void BoosterWithoutStockIsBoughtWithCoinsAndChosen()
         {
-            using (Player p = OnMap(10))
+            using (Player p = Player.OnMap(10))
             {
                 GameInfoManager.CreateInstance().AddCoins(100);
                 p.Command("tap LevelStarBtn1");
                 p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/TNT");
-                Assert.Null(Showing<LevelTaskTipUI>());
-                LevelUI.BuyPropsTipUI buy = Showing<LevelUI.BuyPropsTipUI>();
+                Assert.Null(Player.Showing<LevelTaskTipUI>());
+                LevelUI.BuyPropsTipUI buy = Player.Showing<LevelUI.BuyPropsTipUI>();
                 Assert.Equal("Bomb Fruit", buy.m_Title.text);
                 Assert.Equal("x3", buy.m_PropsNum.text);
 
                 // Closed: back to the start dialog with nothing bought.
                 p.Command("tap CommonTipUI/BuyPropsTipUI/CloseButton");
-                Assert.NotNull(Showing<LevelTaskTipUI>());
+                Assert.NotNull(Player.Showing<LevelTaskTipUI>());
                 Assert.Equal(0, Tools(PropsEffectType.TNT));
 
                 p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/TNT");
                 p.Command("tap CommonTipUI/BuyPropsTipUI/BuyButton");
                 Assert.Equal(40, GameInfoManager.CreateInstance().coinAmount);
                 Assert.Equal(3, Tools(PropsEffectType.TNT));
-                LevelTaskTipUI dialog = Showing<LevelTaskTipUI>();
+                LevelTaskTipUI dialog = Player.Showing<LevelTaskTipUI>();
                 Assert.True(dialog.m_TNTProps.m_SelectObj.activeSelf);
 
                 p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/PlayButton");
@@ -126,7 +102,7 @@ namespace Game.Tests
         [Fact]
         public void StartBoostersAndRewardsGoOnTheBoardOnlyChosenOnesAreSpent()
         {
-            using (Player p = OnMap(10, "2ToolAmount", "1", "6ToolAmount", "1"))
+            using (Player p = Player.OnMap(10, "2ToolAmount", "1", "6ToolAmount", "1"))
             {
                 // A reward left from before is not the win streak's: Play drops it.
                 GameData.Instance.rewardPropsList = new List<PropsInfo> { PropsConfig.Instance.GetPropsInfo(PropsEffectType.Add3Moves) };
@@ -147,7 +123,7 @@ namespace Game.Tests
         // started again.
         static Player ReplayAfterAFailure()
         {
-            Player p = OnMap(10);
+            Player p = Player.OnMap(10);
             p.Command("tap LevelStarBtn1");
             Play(p);
             GameInfoManager.CreateInstance().WhichLevelFail(1);
@@ -161,13 +137,13 @@ namespace Game.Tests
         {
             using (Player p = ReplayAfterAFailure())
             {
-                Assert.NotNull(Showing<FailWatchVideoUI>());
+                Assert.NotNull(Player.Showing<FailWatchVideoUI>());
                 Assert.Equal(GameState.Ready, GameController.Instance.GetGameState());
 
                 p.Command("tap CommonTipUI/CommonCanvas/FailWatchVideoUI/Dialog/ClaimButton");
                 p.Run(2f);
 
-                Assert.Null(Showing<FailWatchVideoUI>());
+                Assert.Null(Player.Showing<FailWatchVideoUI>());
                 Assert.Equal(GameState.InGame, GameController.Instance.GetGameState());
                 List<PropsInfo> rewards = GameData.Instance.rewardPropsList;
                 Assert.NotEmpty(rewards);
@@ -194,7 +170,7 @@ namespace Game.Tests
         [Fact]
         public void QuittingALevelAfterAMoveKeepsTheLifeSpentBeforeCostsNothing()
         {
-            using (Player p = OnMap(10))
+            using (Player p = Player.OnMap(10))
             {
                 p.Command("tap LevelStarBtn1");
                 Play(p);
@@ -210,7 +186,7 @@ namespace Game.Tests
                 Assert.Equal(4, GameInfoManager.CreateInstance().lifeAmount);
                 p.Command("tap UICamera/GameCanvas/Menu/MenuButton");
                 p.Command("tap UICamera/GameCanvas/Menu/MenuBg/MenuItems/FeedbackButton");
-                QuitGameTipUI quit = Showing<QuitGameTipUI>();
+                QuitGameTipUI quit = Player.Showing<QuitGameTipUI>();
                 Assert.True(quit.m_QuitBtnHeartBreak.gameObject.activeSelf);
                 p.Command("tap UICamera/GameCanvas/QuitGameTipUI/m_QuitButton");
 
@@ -222,17 +198,17 @@ namespace Game.Tests
         [Fact]
         public void BackOnTheMapAsksBeforeLeaving()
         {
-            using (Player p = OnMap(10))
+            using (Player p = Player.OnMap(10))
             {
                 Input.PressKey(KeyCode.Escape);
                 p.Run(1f);
-                QuitGameTipUI exit = Showing<QuitGameTipUI>();
+                QuitGameTipUI exit = Player.Showing<QuitGameTipUI>();
                 Assert.Equal("Keep playing", exit.m_ReplayButton.GetComponentInChildren<Text>().text);
                 Assert.True(exit.m_DialogText.gameObject.activeSelf);
                 Assert.False(exit.m_Remark.gameObject.activeSelf);
 
                 p.Command("tap CommonTipUI/ExitConfirmTipUI/Background/ReplayButton");
-                Assert.Null(Showing<QuitGameTipUI>());
+                Assert.Null(Player.Showing<QuitGameTipUI>());
                 Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
             }
         }
@@ -240,10 +216,10 @@ namespace Game.Tests
         [Fact]
         public void BombUnlockLevelTeachesTheBoosterWithThreeFree()
         {
-            using (Player p = OnMap(8))
+            using (Player p = Player.OnMap(8))
             {
                 p.Command("tap LevelStarBtn9");
-                LevelTaskTipUI dialog = Showing<LevelTaskTipUI>();
+                LevelTaskTipUI dialog = Player.Showing<LevelTaskTipUI>();
                 Assert.Equal(3, Tools(PropsEffectType.TNT));
                 Assert.True(TeachPropsManager.Instance.mDialogObj.gameObject.activeSelf);
                 Assert.Equal("Is it hard? Start with a Bomb Fruit on your board", TeachPropsManager.Instance.mDialogObj.TeachText.text);
@@ -251,7 +227,7 @@ namespace Game.Tests
                 // Neither Close nor Play work until the booster is chosen.
                 p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/CloseButton");
                 p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/PlayButton");
-                Assert.Same(dialog, Showing<LevelTaskTipUI>());
+                Assert.Same(dialog, Player.Showing<LevelTaskTipUI>());
                 Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
 
                 p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/TNT");
@@ -289,7 +265,7 @@ namespace Game.Tests
         [Fact]
         public void TutorialRefusesOtherMatchingSwapsUntilSkipped()
         {
-            using (Player p = OnMap(1))
+            using (Player p = Player.OnMap(1))
             {
                 p.Command("tap LevelStarBtn2");
                 Play(p);

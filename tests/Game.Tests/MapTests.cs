@@ -12,27 +12,6 @@ namespace Game.Tests
     public class MapTests
     {
         /// <summary>
-        /// Boots with this save (a passed level and key/value pairs) and taps Play into the map. The
-        /// level rush has ended and its rejoin offer was shown, so no event dialog opens first.
-        /// </summary>
-        static Player OnMap(int highest, params string[] saved)
-        {
-            Player p = new Player(boot: false);
-            ArchiveManager.SetString("HighestPassedLevel", highest.ToString());
-            ArchiveManager.SetString(CommonDefine.LEVELRUSH_ENDTIME, DateTime.Now.AddHours(-31).ToString());
-            ArchiveManager.SetBoolean("has_show_Rejoin_dialog", true);
-            for (int i = 0; i < saved.Length; i += 2)
-            {
-                ArchiveManager.SetString(saved[i], saved[i + 1]);
-            }
-            Example.Program.Start();
-            p.Run(1.5f);
-            p.Command("tap LoadingConfig/PlayButton");
-            Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
-            return p;
-        }
-
-        /// <summary>
         /// The win dialog's part: the result saved, then its close goes back to the map.
         /// </summary>
         static void Win(Player p, int level, int stars)
@@ -60,12 +39,6 @@ namespace Game.Tests
             get { return GameObject.Find("Canvas/MapTop").GetComponent<MapTopPanelControl>(); }
         }
 
-        static T Showing<T>() where T : BaseTipUI
-        {
-            T tip = UnityEngine.Object.FindObjectOfType<T>();
-            return tip != null && tip.IsShow ? tip : null;
-        }
-
         static GameInfoManager Info
         {
             get { return GameInfoManager.CreateInstance(); }
@@ -81,7 +54,7 @@ namespace Game.Tests
         [Fact]
         public void Job24_LivesComeBackOneEveryTwentyMinutesOnTheTopBar()
         {
-            using (Player p = OnMap(10, "LifeAmount", "2", "LifeCheckedTimeStamp", Ago(45), "LifeCountDownMinuteDiff", "0", "LifeCountDownSecondDiff", "0"))
+            using (Player p = Player.OnMap(10, "LifeAmount", "2", "LifeCheckedTimeStamp", Ago(45), "LifeCountDownMinuteDiff", "0", "LifeCountDownSecondDiff", "0"))
             {
                 p.Run(1.5f);
 
@@ -95,27 +68,27 @@ namespace Game.Tests
         [Fact]
         public void Job25_TwentyFiveCoinsRefillTheLivesFromTheMap()
         {
-            using (Player p = OnMap(10, "CoinsAmount", "30", "LifeAmount", "2", "LifeCheckedTimeStamp", Ago(0), "LifeCountDownMinuteDiff", "0", "LifeCountDownSecondDiff", "0"))
+            using (Player p = Player.OnMap(10, "CoinsAmount", "30", "LifeAmount", "2", "LifeCheckedTimeStamp", Ago(0), "LifeCountDownMinuteDiff", "0", "LifeCountDownSecondDiff", "0"))
             {
                 p.Command("tap LifeAdd");
-                Assert.NotNull(Showing<BuyLifeWithCoins>());
+                Assert.NotNull(Player.Showing<BuyLifeWithCoins>());
 
                 p.Command("tap PayCoinsButton");
 
                 Assert.Equal(5, Info.lifeAmount);
                 Assert.Equal(5, Info.coinAmount);
                 Assert.Equal("5", Top.mCoinsText.text);
-                LifeFullAfteSeeAdUI done = Showing<LifeFullAfteSeeAdUI>();
+                LifeFullAfteSeeAdUI done = Player.Showing<LifeFullAfteSeeAdUI>();
                 Assert.Equal("Refill the lives so you can continue the game", done.mDialogContext.text);
                 p.Command("tap OkButton");
-                Assert.Null(Showing<LifeFullAfteSeeAdUI>());
+                Assert.Null(Player.Showing<LifeFullAfteSeeAdUI>());
             }
         }
 
         [Fact]
         public void Job26_CoinsAndBoostersAreKeptAndTheBarFollows()
         {
-            using (Player p = OnMap(10))
+            using (Player p = Player.OnMap(10))
             {
                 Info.AddCoins(100);
                 Assert.Equal("100", ArchiveManager.GetString("CoinsAmount"));
@@ -132,7 +105,7 @@ namespace Game.Tests
         [Fact]
         public void Job27_MapOpensPassedLevelsAndTheAvatarMovesOnAfterAWin()
         {
-            using (Player p = OnMap(10, "3LevelStars", "2"))
+            using (Player p = Player.OnMap(10, "3LevelStars", "2"))
             {
                 for (int level = 1; level <= 11; level++)
                 {
@@ -155,20 +128,20 @@ namespace Game.Tests
 
                 p.Command("tap LevelStarBtn12");
                 Assert.Equal(12, GameData.Instance.currentLevelInfo.levelId);
-                Assert.NotNull(Showing<LevelTaskTipUI>());
+                Assert.NotNull(Player.Showing<LevelTaskTipUI>());
             }
         }
 
         [Fact]
         public void Job28_AGoldLevelsChestPaysItsCoinsAfterTheWin()
         {
-            using (Player p = OnMap(9))
+            using (Player p = Player.OnMap(9))
             {
                 Assert.StartsWith("10,", PlayerPrefs.GetString(CommonDefine.JEWELBOX));
 
                 Win(p, 10, 1);
                 p.Run(4.5f);
-                JewelBoxOpenedDialogUI chest = Showing<JewelBoxOpenedDialogUI>();
+                JewelBoxOpenedDialogUI chest = Player.Showing<JewelBoxOpenedDialogUI>();
                 Assert.Equal("50", chest.needAddCoinsNumber.text);
 
                 p.Command("tap ClaimButton");
@@ -256,7 +229,7 @@ namespace Game.Tests
         [Fact]
         public void UnlimitedLivesFillTheBarAndCountDownOnIt()
         {
-            using (Player p = OnMap(10, "LifeAmount", "1", "LifeCheckedTimeStamp", Ago(0), "LifeCountDownMinuteDiff", "0", "LifeCountDownSecondDiff", "0"))
+            using (Player p = Player.OnMap(10, "LifeAmount", "1", "LifeCheckedTimeStamp", Ago(0), "LifeCountDownMinuteDiff", "0", "LifeCountDownSecondDiff", "0"))
             {
                 // The gift box's two hours, shown on the bar at once.
                 Top.ShowUnlimitedLife();
@@ -278,31 +251,31 @@ namespace Game.Tests
         [Fact]
         public void RefillOffersAVideoWithoutCoinsAndNothingOffline()
         {
-            using (Player p = OnMap(10, "CoinsAmount", "10", "LifeAmount", "2", "LifeCheckedTimeStamp", Ago(0), "LifeCountDownMinuteDiff", "0", "LifeCountDownSecondDiff", "0"))
+            using (Player p = Player.OnMap(10, "CoinsAmount", "10", "LifeAmount", "2", "LifeCheckedTimeStamp", Ago(0), "LifeCountDownMinuteDiff", "0", "LifeCountDownSecondDiff", "0"))
             {
                 // The open dialog's countdown follows the bar's.
                 p.Command("tap LifeAdd");
-                BuyLifeWithSeeAdUI video = Showing<BuyLifeWithSeeAdUI>();
+                BuyLifeWithSeeAdUI video = Player.Showing<BuyLifeWithSeeAdUI>();
                 Assert.Equal(Top.mHeartText.text, video.lifeFullNeedTime.text);
                 p.Command("tap WatchVideoButton");
                 Assert.Equal(3, Info.lifeAmount);
                 Assert.Equal(10, Info.coinAmount);
-                Assert.Equal("Get a reward of 1 life", Showing<LifeFullAfteSeeAdUI>().mDialogContext.text);
+                Assert.Equal("Get a reward of 1 life", Player.Showing<LifeFullAfteSeeAdUI>().mDialogContext.text);
                 p.Command("tap OkButton");
 
                 Application.internetReachability = NetworkReachability.NotReachable;
                 p.Command("tap LifeAdd");
-                Assert.NotNull(Showing<BuyWithOutCoinsAd>());
+                Assert.NotNull(Player.Showing<BuyWithOutCoinsAd>());
                 p.Command("tap CloseButton");
-                Assert.Null(Showing<BuyWithOutCoinsAd>());
+                Assert.Null(Player.Showing<BuyWithOutCoinsAd>());
                 Assert.Equal(3, Info.lifeAmount);
 
                 // With no life left a level button offers lives, not the level.
                 Lives("0", Ago(0), "0", "0");
                 Info.AddCoins(20);
                 p.Command("tap LevelStarBtn5");
-                Assert.NotNull(Showing<BuyLifeWithCoins>());
-                Assert.Null(Showing<LevelTaskTipUI>());
+                Assert.NotNull(Player.Showing<BuyLifeWithCoins>());
+                Assert.Null(Player.Showing<LevelTaskTipUI>());
                 p.Command("tap CloseButton");
 
                 // A full bar only shows a short notice.
@@ -310,7 +283,7 @@ namespace Game.Tests
                 Example.Program.Tap("Life");
                 p.Run(0.1f);
                 Assert.True(Top.mLifeFullTipsUI.gameObject.activeSelf);
-                Assert.Null(Showing<BuyLifeWithCoins>());
+                Assert.Null(Player.Showing<BuyLifeWithCoins>());
                 p.Run(2f);
                 Assert.False(Top.mLifeFullTipsUI.gameObject.activeSelf);
             }
@@ -319,7 +292,7 @@ namespace Game.Tests
         [Fact]
         public void CoinsCannotGoBelowZeroAndTheBarWaitsForFlyingCoins()
         {
-            using (Player p = OnMap(10, "CoinsAmount", "40"))
+            using (Player p = Player.OnMap(10, "CoinsAmount", "40"))
             {
                 Assert.True(Info.SpendCoins(40));
                 Assert.Equal(0, Info.coinAmount);
@@ -347,7 +320,7 @@ namespace Game.Tests
         [Fact]
         public void TheAvatarStaysWithoutANewWinAndALockedChestOnlyExplains()
         {
-            using (Player p = OnMap(10))
+            using (Player p = Player.OnMap(10))
             {
                 // Back from a level without a new win: nothing moves.
                 GameData.Instance.LoadSence(SenceType.LevelMap);
@@ -365,12 +338,12 @@ namespace Game.Tests
         [Fact]
         public void TheLastLevelsChestGivesTheAllLevelsGift()
         {
-            using (Player p = OnMap(279))
+            using (Player p = Player.OnMap(279))
             {
                 Win(p, 280, 1);
                 p.Run(4.5f);
 
-                Assert.NotNull(Showing<CompletedAllLevelGiftUI>());
+                Assert.NotNull(Player.Showing<CompletedAllLevelGiftUI>());
                 Assert.Equal(50, Info.coinAmount);
                 for (int prop = 1; prop <= 7; prop++)
                 {
@@ -379,7 +352,7 @@ namespace Game.Tests
                 Assert.Equal("", PlayerPrefs.GetString(CommonDefine.JEWELBOX));
                 Assert.True(Btn(280).mHeadProtrait.gameObject.activeSelf);
                 p.Command("tap SweetButton");
-                Assert.Null(Showing<CompletedAllLevelGiftUI>());
+                Assert.Null(Player.Showing<CompletedAllLevelGiftUI>());
             }
         }
     }

@@ -12,21 +12,6 @@ namespace Game.Tests
     // tools).
     public class MiscTests
     {
-        // Boots into the map with this level passed; the level rush is over, so no event opens.
-        static Player OnMap(int highest, Action before = null)
-        {
-            Player p = new Player(boot: false);
-            ArchiveManager.SetString("HighestPassedLevel", highest.ToString());
-            ArchiveManager.SetString(CommonDefine.LEVELRUSH_ENDTIME, DateTime.Now.AddHours(-31).ToString());
-            ArchiveManager.SetBoolean("has_show_Rejoin_dialog", true);
-            before?.Invoke();
-            Example.Program.Start();
-            p.Run(1.5f);
-            p.Command("tap LoadingConfig/PlayButton");
-            Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
-            return p;
-        }
-
         [Fact]
         public void DeviceLanguagePicksTheGameLanguageAtBoot()
         {
@@ -125,7 +110,7 @@ namespace Game.Tests
         [Fact]
         public void SoundSwitchInTheMenuTurnsEffectsOn()
         {
-            using (Player p = OnMap(3, () => PlayerPrefs.SetInt(CommonDefine.SOUND, 0)))
+            using (Player p = Player.OnMap(3, () => PlayerPrefs.SetInt(CommonDefine.SOUND, 0)))
             {
                 SoundControl sound = SoundControl.Instance;
                 Assert.True(sound.mAudiosource.mute);
@@ -144,7 +129,7 @@ namespace Game.Tests
         [Fact]
         public void MusicSwitchAndStarSound()
         {
-            using (Player p = OnMap(3))
+            using (Player p = Player.OnMap(3))
             {
                 AudioSource music = MusicControl.Instance.mAudiosource;
                 Assert.True(music.isPlaying);
@@ -172,7 +157,7 @@ namespace Game.Tests
         [Fact]
         public void RatePromptAfterAFlaggedLevelsChestOpensTheStore()
         {
-            using (Player p = OnMap(39))
+            using (Player p = Player.OnMap(39))
             {
                 Application.OpenedUrls.Clear();
                 ArchiveManager.SetString(CommonDefine.LevelRateButtonClicked, "");
@@ -186,7 +171,7 @@ namespace Game.Tests
                 p.Command("tap ClaimButton");
                 p.Run(5f);
 
-                HaveFunDialogUI rate = ExtrasTests.Showing<HaveFunDialogUI>();
+                HaveFunDialogUI rate = Player.Showing<HaveFunDialogUI>();
                 Assert.Equal("Having fun", rate.m_DialogTitle.text);
                 p.Command("tap CommonTipUI/RateUI(Clone)/YesButton");
                 Assert.Equal("Rate us", rate.m_DialogTitle.text);
@@ -194,49 +179,49 @@ namespace Game.Tests
 
                 Assert.Equal("Y", ArchiveManager.GetString(CommonDefine.LevelRateButtonClicked));
                 Assert.Contains(Application.OpenedUrls, u => u.StartsWith(CommonDefine.FruitGoGpURl));
-                Assert.Null(ExtrasTests.Showing<HaveFunDialogUI>());
+                Assert.Null(Player.Showing<HaveFunDialogUI>());
             }
         }
 
         [Fact]
         public void RatePromptRulesDeclinedAskAgainRatedOrUnflaggedNever()
         {
-            using (Player p = OnMap(10))
+            using (Player p = Player.OnMap(10))
             {
                 RateManager rate = CommonTipUI.Instance.GetRateDialog().GetComponent<RateManager>();
                 // The loading screen marks the prompt as answered.
                 rate.CheckLevel(8);
                 p.Run(0.5f);
-                Assert.Null(ExtrasTests.Showing<HaveFunDialogUI>());
+                Assert.Null(Player.Showing<HaveFunDialogUI>());
 
                 ArchiveManager.SetString(CommonDefine.LevelRateButtonClicked, "");
                 rate.CheckLevel(9);
                 p.Run(0.5f);
-                Assert.Null(ExtrasTests.Showing<HaveFunDialogUI>());
+                Assert.Null(Player.Showing<HaveFunDialogUI>());
 
                 int closed = 0;
                 rate.CallBackClosehandle(() => closed++);
                 rate.CheckLevel(8);
                 p.Run(0.5f);
-                HaveFunDialogUI dialog = ExtrasTests.Showing<HaveFunDialogUI>();
+                HaveFunDialogUI dialog = Player.Showing<HaveFunDialogUI>();
                 p.Command("tap CommonTipUI/RateUI(Clone)/NoButton");
                 Assert.Equal("How about some feedback?", dialog.m_DialogCotentText.text);
                 p.Command("tap CommonTipUI/RateUI(Clone)/NoButton");
-                Assert.Null(ExtrasTests.Showing<HaveFunDialogUI>());
+                Assert.Null(Player.Showing<HaveFunDialogUI>());
                 Assert.Equal(1, closed);
                 Assert.Equal("", ArchiveManager.GetString(CommonDefine.LevelRateButtonClicked));
 
                 // Declined, so the next flagged level asks again.
                 rate.CheckLevel(15);
                 p.Run(0.5f);
-                Assert.NotNull(ExtrasTests.Showing<HaveFunDialogUI>());
+                Assert.NotNull(Player.Showing<HaveFunDialogUI>());
             }
         }
 
         [Fact]
         public void CrossPromotionIconOpensTheOtherAppsStorePage()
         {
-            using (Player p = OnMap(10))
+            using (Player p = Player.OnMap(10))
             {
                 Application.OpenedUrls.Clear();
                 p.Command("tap Canvas/SweetHug");
@@ -251,7 +236,7 @@ namespace Game.Tests
         [Fact]
         public void DebugPanelEditsDataAndReturnsToTheMap()
         {
-            using (Player p = OnMap(3))
+            using (Player p = Player.OnMap(3))
             {
                 // The loading screen turns debugging off; a developer turns it on.
                 ApplicationConfig.debugEnabled = true;
@@ -274,7 +259,7 @@ namespace Game.Tests
         [Fact]
         public void DebugOverlayLeadsToThePickerAndWinsALevel()
         {
-            using (Player p = OnMap(10))
+            using (Player p = Player.OnMap(10))
             {
                 p.Command("tap LevelStarBtn1");
                 p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/PlayButton");
@@ -290,12 +275,12 @@ namespace Game.Tests
                 Assert.Equal(12, GameController.Instance.levelInfo.levelId);
 
                 GUI.QueueClick("一键过关");
-                for (int i = 0; i < 30 && ExtrasTests.Showing<LevelSettlementUI>() == null; i++)
+                for (int i = 0; i < 30 && Player.Showing<LevelSettlementUI>() == null; i++)
                 {
                     p.Run(1f);
                 }
                 Assert.Equal(GameState.GameFinish, GameController.Instance.GetGameState());
-                Assert.NotNull(ExtrasTests.Showing<LevelSettlementUI>());
+                Assert.NotNull(Player.Showing<LevelSettlementUI>());
             }
         }
     }

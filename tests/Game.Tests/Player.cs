@@ -48,6 +48,45 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// Boots with this save (a passed level and key/value pairs) and taps Play into the map. The
+        /// level rush has ended and its rejoin offer was shown, so no event dialog opens first.
+        /// </summary>
+        public static Player OnMap(int highest, params string[] saved)
+        {
+            return OnMap(highest, null, saved);
+        }
+
+        public static Player OnMap(int highest, Action before, params string[] saved)
+        {
+            Player p = new Player(boot: false);
+            ZalvoRo.ArchiveManager.SetString("HighestPassedLevel", highest.ToString());
+            ZalvoRo.ArchiveManager.SetString(ZalvoRo.CommonDefine.LEVELRUSH_ENDTIME, DateTime.Now.AddHours(-31).ToString());
+            ZalvoRo.ArchiveManager.SetBoolean("has_show_Rejoin_dialog", true);
+            for (int i = 0; i < saved.Length; i += 2)
+            {
+                ZalvoRo.ArchiveManager.SetString(saved[i], saved[i + 1]);
+            }
+            if (before != null)
+            {
+                before();
+            }
+            Example.Program.Start();
+            p.Run(1.5f);
+            p.Command("tap LoadingConfig/PlayButton");
+            Assert.Equal("LevelMap", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            return p;
+        }
+
+        /// <summary>
+        /// The dialog of that type that is showing, if any.
+        /// </summary>
+        public static T Showing<T>() where T : ZalvoRo.BaseTipUI
+        {
+            T tip = UnityEngine.Object.FindObjectOfType<T>();
+            return tip != null && tip.IsShow ? tip : null;
+        }
+
         public void Run(float seconds)
         {
             EngineHost.Run(seconds);

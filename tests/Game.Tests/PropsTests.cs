@@ -11,7 +11,7 @@ namespace Game.Tests
     {
         static Player InLevel(int highest, int level, params string[] saved)
         {
-            Player p = ExtrasTests.OnMap(highest, saved);
+            Player p = Player.OnMap(highest, saved);
             p.Command("tap LevelStarBtn" + level);
             p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/PlayButton");
             p.Run(3f);
