@@ -80,8 +80,9 @@ namespace Example
             jewelBoxUI.ContuineBtn = Child<Button>(jewelBoxUI.tipCanvasAnimObject.transform, "ContinueButton");
             jewelBoxUI.gameObject.SetActive(false);
 
-            // The entrance icons: shop, promotion, win streak.
+            // The entrance icons (shop, promotion, win streak) and the daily offers.
             Object.Instantiate(Prefab("Prefabs/Map/EntranceIcons"), canvas.transform);
+            Root<DailyMissionManager>("DailyMissionManager");
 
             // The cross-promotion icon and the popup it opens.
             SweetHug sweetHug = Child<SweetHug>(canvas, "SweetHug");

@@ -239,7 +239,6 @@ namespace Game.Tests
                 Assert.Equal(5, CommonDefine.EnterGameHighestPassedLevel);
                 int before = Stock();
                 string unlimited = ArchiveManager.GetString(CommonDefine.GIFTBOX_UNLIMITEDLIFE_ENDTIME);
-                new GameObject("DailyMissionManager").AddComponent<DailyMissionManager>();
                 p.Run(2);
                 Assert.NotNull(GameObject.Find("DailyTreasureChest(Clone)"));
 

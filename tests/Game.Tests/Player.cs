@@ -42,6 +42,9 @@ namespace Game.Tests
             EngineHost.Reset(DataPath);
             ResetStatics();
             UnityEngine.Random.InitState(seed);
+            // Today's lucky chest was seen, so the map opens with no chest before the dialogs a
+            // test looks at (its own test sets an earlier time).
+            ZalvoRo.ArchiveManager.SetTime("LastDailyTreasureChestTime", ZalvoRo.CommonUtil.GetTimeStamps());
             if (boot)
             {
                 Example.Program.Start();
