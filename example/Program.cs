@@ -190,7 +190,16 @@ namespace Example
             foreach (T tip in UnityEngine.Object.FindObjectsOfType<T>())
             {
                 sb.AppendLine(label + tip.name + Texts(tip.gameObject));
+                foreach (IPointerClickHandler handler in tip.GetComponentsInChildren<IPointerClickHandler>())
+                {
+                    sb.AppendLine("  tap " + PathOf(((Component)handler).transform));
+                }
             }
+        }
+
+        static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
 
         static string Texts(GameObject root)
@@ -207,8 +216,8 @@ namespace Example
         }
 
         /// <summary>
-        /// The board as text, top row first: the piece's colour letter (lower case for a special
-        /// piece's effect), '.' for an empty cell and ' ' where there is no cell.
+        /// The board as text, top row first: the piece's colour letter, a sign for a special
+        /// effect, a lower-case letter for a special kind, '.' for an empty cell, ' ' for no cell.
         /// </summary>
         public static string Board()
         {
@@ -237,6 +246,10 @@ namespace Example
             if (chess == null)
             {
                 return ".";
+            }
+            if (chess.chessType == ChessType.Discolor)
+            {
+                return "x";
             }
             if (chess.chessType != ChessType.Normal)
             {
