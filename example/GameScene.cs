@@ -100,6 +100,8 @@ namespace Example
             Wire(tip);
             game.m_TargetTipUI = tip;
             game.m_LevelGameOverTipUI = Dialog<LevelGameOverTipUI>(canvas, "LevelGameOverTipUI");
+            // The sale the out-of-moves dialog offers beside its moves.
+            Wire(game.m_LevelGameOverTipUI.failPromotionUI.AddComponent<FailPromotionUI>());
             game.m_LevelCompletedTipUI = Dialog<LevelCompletedTipUI>(canvas, "LevelCompletedTipUI");
             game.m_LevelSettlementUI = Dialog<LevelSettlementUI>(canvas, "LevelSettlementUI");
             game.m_LevelFailedUI = Dialog<LevelFailedUI>(canvas, "LevelFailedUI");
