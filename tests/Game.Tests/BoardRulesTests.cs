@@ -95,7 +95,7 @@ namespace Game.Tests
         {
             using (var p = new Player())
             {
-                Play(p, 3);
+                Play(p, 28);
                 Paint("4,1=R", "4,2=R", "4,3=R", "3,0=R");
                 Chess moved = At(3, 0);
                 Chess[] column = { At(4, 1), At(4, 2), At(4, 3) };
@@ -116,7 +116,7 @@ namespace Game.Tests
         {
             using (var p = new Player())
             {
-                Play(p, 3);
+                Play(p, 28);
                 // Swap, cells painted red, the swapped piece's effect and colour afterwards.
                 var cases = new[]
                 {
@@ -152,7 +152,7 @@ namespace Game.Tests
         {
             using (var p = new Player())
             {
-                Play(p, 3);
+                Play(p, 28);
                 // Swap, painted cells, the cells it clears (x, y), cells it leaves.
                 var cases = new (string, string[], System.Func<int, int, bool>, (int, int)[])[]
                 {

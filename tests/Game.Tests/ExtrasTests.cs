@@ -281,5 +281,44 @@ namespace Game.Tests
                 Assert.Equal(1, GameController.Instance.useMoves);
             }
         }
+
+        [Fact]
+        public void TutorialsOfLevelsTwoToFiveAcceptTheirScriptedSwapsThenArePassed()
+        {
+            // Level, its scripted swaps, and the special piece the first one leaves (with its cell).
+            var cases = new (int, string[], ChessEffect, int, int)[]
+            {
+                (2, new[] { "swap 3 7 3 6", "swap 5 7 5 6" }, ChessEffect.ColumnElim, 3, 6),
+                (3, new[] { "swap 2 8 2 7", "swap 2 5 2 4", "swap 6 4 6 5", "swap 6 4 6 3" }, ChessEffect.TNT, 2, 5),
+                (4, new[] { "swap 3 7 3 8", "swap 3 8 3 7" }, ChessEffect.Universal, 3, 8),
+                (5, new[] { "swap 3 4 4 4" }, ChessEffect.Universal, 3, 4),
+            };
+            foreach (var (level, swaps, effect, x, y) in cases)
+            {
+                string[] passed = Enumerable.Range(1, level - 1).SelectMany(n => new[] { "lv" + n + "TeachPassed", "2" }).ToArray();
+                using (Player p = Player.OnMap(level - 1, passed))
+                {
+                    p.Command("tap LevelStarBtn" + level);
+                    // Level 5 first teaches the extra-moves booster: it is chosen before Play.
+                    Play(p, level == 5 ? new[] { "AddMoves" } : new string[0]);
+                    if (level == 5)
+                    {
+                        Assert.Equal(effect, ChessManager.Instance.gridChess[x, y].chessEffect);
+                    }
+                    for (int i = 0; i < swaps.Length; i++)
+                    {
+                        Assert.Equal(TeachManager.GuideLv.LV1 + level - 1, TeachManager.Instance.GetCurrentGuideLv());
+                        p.Command(swaps[i]);
+                        Assert.Equal(i + 1, GameController.Instance.useMoves);
+                        BoardRulesTests.Settle(p);
+                        if (i == 0 && level < 5)
+                        {
+                            Assert.Equal(effect, ChessManager.Instance.gridChess[x, y].chessEffect);
+                        }
+                    }
+                    Assert.Equal("2", ArchiveManager.GetString("lv" + level + "TeachPassed"));
+                }
+            }
+        }
     }
 }

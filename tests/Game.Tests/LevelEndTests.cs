@@ -52,10 +52,10 @@ namespace Game.Tests
             return tip;
         }
 
-        // Level 2 wants three reds: one match wins it; the win sequence ends in the settlement.
+        // Level 27 wants three reds: one match wins it; the win sequence ends in the settlement.
         static LevelSettlementUI Win(Player p)
         {
-            Play(p, 2);
+            Play(p, 27);
             Paint("1,1=R", "2,1=R", "3,2=R");
             p.Command("swap 3 2 3 1");
             p.Run(20);
@@ -157,23 +157,23 @@ namespace Game.Tests
         [Fact]
         public void WinningSavesTheResultAndNextLoadsTheOpenNextLevel()
         {
-            using (var p = Saved(("HighestPassedLevel", "5"), ("HeadIconMoveLevel", "6")))
+            using (var p = Saved(("HighestPassedLevel", "30"), ("HeadIconMoveLevel", "31")))
             {
                 LevelSettlementUI settlement = Win(p);
                 int score = ScoreManager.Instance.totlaScore;
-                LevelStarInfo stars = LevelStarConfig.Instance.GetLevelStarInfo(2);
+                LevelStarInfo stars = LevelStarConfig.Instance.GetLevelStarInfo(27);
                 int star = score >= stars.star3 ? 3 : score >= stars.star2 ? 2 : score >= stars.star1 ? 1 : 0;
                 Assert.Equal(score.ToString(), settlement.m_ScoreText.text);
                 // The first move spent a life; the win gives it back.
                 Assert.Equal("5", ArchiveManager.GetString("LifeAmount"));
-                Assert.Equal(score.ToString(), ArchiveManager.GetString("2LevelHighestScore"));
-                Assert.Equal(star.ToString(), ArchiveManager.GetString("2LevelStars"));
-                Assert.Equal("5", ArchiveManager.GetString("HighestPassedLevel"));
+                Assert.Equal(score.ToString(), ArchiveManager.GetString("27LevelHighestScore"));
+                Assert.Equal(star.ToString(), ArchiveManager.GetString("27LevelStars"));
+                Assert.Equal("30", ArchiveManager.GetString("HighestPassedLevel"));
 
                 Tap(p, settlement.m_NextButtom);
                 p.Run(3);
                 Assert.Equal("Game", SceneManager.GetActiveScene().name);
-                Assert.Equal(3, GameController.Instance.levelInfo.levelId);
+                Assert.Equal(28, GameController.Instance.levelInfo.levelId);
                 Assert.Equal(GameState.InGame, GameController.Instance.GetGameState());
             }
         }
@@ -181,7 +181,7 @@ namespace Game.Tests
         [Fact]
         public void NextLeadsToTheMapWhenTheMapHasNotMovedPastTheLevel()
         {
-            using (var p = Saved(("HighestPassedLevel", "2"), ("HeadIconMoveLevel", "2")))
+            using (var p = Saved(("HighestPassedLevel", "27"), ("HeadIconMoveLevel", "27")))
             {
                 Tap(p, Win(p).m_NextButtom);
                 p.Run(2);
