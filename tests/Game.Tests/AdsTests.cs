@@ -22,8 +22,6 @@ namespace Game.Tests
         static Player OnMap(int highest, string buySign, params string[] saved)
         {
             Player p = new Player(boot: false);
-            // The network is up (the host keeps the last setting across players).
-            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             ArchiveManager.SetString(GameInfoDefine.HighestPassedLevel, highest.ToString());
             ArchiveManager.SetString(CommonDefine.LEVELRUSH_ENDTIME, DateTime.Now.AddHours(-31).ToString());
             ArchiveManager.SetBoolean("has_show_Rejoin_dialog", true);

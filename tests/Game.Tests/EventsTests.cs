@@ -31,21 +31,9 @@ namespace Game.Tests
         internal static void Boot(Player p)
         {
             Example.Program.Start();
-            ProductInfoCenter center = ProductInfoCenter._instance;
             p.Run(2);
             p.Command("tap LoadingConfig/PlayButton");
             Assert.NotNull(MapTopPanelControl.Instance);
-        }
-
-        /// <summary>
-        /// The map's entrance icons, placed under its canvas where the LevelMap builder has none.
-        /// </summary>
-        internal static void Entrances()
-        {
-            if (EntranceIconControl._instance == null)
-            {
-                UnityEngine.Object.Instantiate(Example.Scenes.Prefab("Prefabs/Map/EntranceIcons"), GameObject.Find("Canvas").transform);
-            }
         }
 
         static string Now(double hours)
@@ -285,7 +273,6 @@ namespace Game.Tests
             }))
             {
                 Assert.NotNull(GameObject.Find("CommonTipUI/CommonCanvas/WinStreakMainUI"));
-                Entrances();
                 p.Run(1);
                 Assert.Equal("0/7", UnityEngine.Object.FindObjectOfType<WinStreakEntrance>().mProgress.text);
 

@@ -19,8 +19,6 @@ namespace Game.Tests
         static Player Boot(Action<Player> before)
         {
             Player p = new Player(boot: false);
-            // The network is up (the host keeps the last setting across players).
-            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             before(p);
             Example.Program.Start();
             p.Run(3);
@@ -41,7 +39,7 @@ namespace Game.Tests
         }
 
         // On the map with this highest passed level; the level rush is over, so no event dialog
-        // opens. The map's store entry has made the store object with the share control.
+        // opens.
         static Player OnMap(int highest)
         {
             Player p = Boot(q =>

@@ -247,7 +247,6 @@ namespace Game.Tests
             }))
             using (pictures)
             {
-                EventsTests.Entrances();
                 p.Run(1);
                 GameObject tip = GameObject.Find("CommonTipUI/PromotionTipUI");
                 Assert.NotNull(tip);
