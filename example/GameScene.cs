@@ -94,7 +94,6 @@ namespace Example
             gameUI.m_StarNotSprite = Resources.Load<Sprite>("Textures/Game/StarNot");
             Wire(gameUI);
             game.m_GameUI = gameUI;
-            Wire(Child<GamePropsUI>(canvas, "Props"));
             TargetTipUI tip = Child<TargetTipUI>(canvas, "TargetTipUI");
             tip.m_TargetUI = TargetBar(tip, "TargetUI");
             Wire(tip);

@@ -1,7 +1,6 @@
 // The scenes of the game's build, as the host builds them: each builder creates that scene's root
 // objects with the game's components and wires their inspector fields. Scenes are not files here.
 using System;
-using System.Collections;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -44,7 +43,7 @@ namespace Example
         }
 
         /// <summary>
-        /// The prefab at a path under src/Prefabs or src/Resources, as the editor's field holds it.
+        /// The prefab at a path under src/Resources, as the editor's field holds it.
         /// </summary>
         public static GameObject Prefab(string path)
         {
