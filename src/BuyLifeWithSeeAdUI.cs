@@ -71,10 +71,6 @@ public class BuyLifeWithSeeAdUI : BaseTipUI
 				lifeFullNeedTime.text = mMinute + ":" + mSecond;
 			}
 		}
-		// These static handlers must be removed in every exit path, or a later video reward would
-		// call into a destroyed dialog.
-		AdManager.rewardVideoFinishedHandler += rewardVideoFinished;
-		AdManager.rewardVideoFailedHandler += rewardVideoFailed;
 	}
 
 	private void OnDestroy()
@@ -172,6 +168,10 @@ public class BuyLifeWithSeeAdUI : BaseTipUI
 	{
 		base.Show();
 		GaAnalyticsV4.SendGAData(GaAnalyticsV4.REWARD_UNITY_CATEGORY, GaAnalyticsV4.REWARD_FILLED_GETLIVES, null);
+		// Added on each showing, as every close removes them. These static handlers must be removed
+		// in every exit path, or a later video reward would call into a destroyed dialog.
+		AdManager.rewardVideoFinishedHandler += rewardVideoFinished;
+		AdManager.rewardVideoFailedHandler += rewardVideoFailed;
 		buttonBehindView.gameObject.SetActive(true);
 		if (isInGame)
 		{

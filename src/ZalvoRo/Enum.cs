@@ -47,8 +47,8 @@ namespace ZalvoRo
         TNT,
         SwapChess,
         Add3Moves,
-        VElim = ElimColumn,
-        HElim = ElimRow,
+        VElim = ElimRow,
+        HElim = ElimColumn,
     }
 
     public enum LevelStatus

@@ -66,6 +66,9 @@ namespace ZalvoRo
 			// Read on each Show so the win-streak layout reflects the current activity state.
 			isWinStreaking = WinStreakLevelActivities.Instance ().IsInAct ();
 			string sceneName = SceneManager.GetActiveScene ().name;
+			// The dialog is kept and shown again: the last showing's listeners go first.
+			m_ReplayButton.onClick.RemoveAllListeners ();
+			m_QuitButton.onClick.RemoveAllListeners ();
 			switch (sceneName) {
 			case "Game"://表示是关卡中退出
 				BannerAdController.Instance ().RequestBannerAd (AdManager.GetBannerID (), OnBannerAdLoaded, OnBannerADOPened, OnBannerADLeftApp);

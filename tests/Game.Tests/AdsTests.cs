@@ -99,6 +99,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Job41_TheLivesDialogShownAgainGrantsASecondVideo()
+        {
+            using (Player p = OnMapWantingALife())
+            {
+                p.Command("tap " + WatchVideo);
+                Assert.Equal(3, GameInfoManager.CreateInstance().lifeAmount);
+                p.Command("tap CommonTipUI/PurchaseLifeSuccessd(Clone)/Dialog/OkButton");
+                p.Command("tap Canvas/MapTop/Life");
+                p.Command("tap " + WatchVideo);
+                Assert.Equal(4, GameInfoManager.CreateInstance().lifeAmount);
+                Assert.Null(Shown("PurchaseLifeWithNoCoins(Clone)"));
+            }
+        }
+
+        [Fact]
         public void Job41_UnityVideoSkippedFailsAndOnlyFinishedOnesCountTowardsTheDailyLimit()
         {
             using (Player p = OnMapWantingALife())

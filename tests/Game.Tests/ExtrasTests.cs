@@ -155,6 +155,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void VideoOfferLineClearOfTheRowKindPutsARowClearOnTheBoard()
+        {
+            // A seed whose draws give result 3 (a line clear and a TNT) with fourElim true, the
+            // row clear (横消).
+            int seed = 0;
+            do
+            {
+                UnityEngine.Random.InitState(++seed);
+            }
+            while (UnityEngine.Random.Range(1, 7) != 3 || UnityEngine.Random.Range(0, 2) != 1);
+            using (Player p = ReplayAfterAFailure())
+            {
+                UnityEngine.Random.InitState(seed);
+                p.Command("tap CommonTipUI/CommonCanvas/FailWatchVideoUI/Dialog/ClaimButton");
+                p.Run(2f);
+
+                Assert.Equal(1, Effects(ChessEffect.RowElim));
+                Assert.Equal(0, Effects(ChessEffect.ColumnElim));
+                Assert.Equal(1, Effects(ChessEffect.TNT));
+            }
+        }
+
+        [Fact]
         public void ClosingTheVideoOfferStartsPlainly()
         {
             using (Player p = ReplayAfterAFailure())
@@ -192,6 +215,28 @@ namespace Game.Tests
 
                 Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
                 Assert.Equal(4, GameInfoManager.CreateInstance().lifeAmount);
+            }
+        }
+
+        [Fact]
+        public void QuitDialogOpenedAgainQuitsTheLevelOnce()
+        {
+            using (Player p = Player.OnMap(10))
+            {
+                p.Command("tap LevelStarBtn1");
+                Play(p);
+                Move(p);
+                p.Command("tap UICamera/GameCanvas/Menu/MenuButton");
+                p.Command("tap UICamera/GameCanvas/Menu/MenuBg/MenuItems/FeedbackButton");
+                p.Command("tap UICamera/GameCanvas/QuitGameTipUI/m_CloseButton");
+                Assert.Null(Player.Showing<QuitGameTipUI>());
+                p.Command("tap UICamera/GameCanvas/Menu/MenuButton");
+                p.Command("tap UICamera/GameCanvas/Menu/MenuBg/MenuItems/FeedbackButton");
+                p.Command("tap UICamera/GameCanvas/QuitGameTipUI/m_QuitButton");
+
+                Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
+                // One quit from the menu is logged (event 11).
+                Assert.Single(EventItemUtil.GetInstance().GetEventItemInfoFromLocal().eventList, e => e.category == "11");
             }
         }
 
