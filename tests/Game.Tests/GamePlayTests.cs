@@ -221,6 +221,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LevelThirtyOneHasNoMoveAfterItsOnlySwapSoTheBannerShowsAndItIsReshuffled()
+        {
+            using (Player p = Player.OnMap(30))
+            {
+                p.Command("tap LevelStarBtn31");
+                p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/PlayButton");
+                // Every piece laid out by the file; the one move makes three reds at the top of
+                // column 8, and the drops there have no colour beside them.
+                Assert.Equal("swap 8 5 8 6", p.Command("hint").Trim());
+                p.Command("swap 8 5 8 6");
+                Assert.NotNull(ChessboardChecker.Instance.transform.Find("NoMoreMatch(Clone)"));
+                Assert.StartsWith("swap", p.Command("hint"));
+                Assert.Equal(GameState.InGame, GameController.Instance.GetGameState());
+            }
+        }
+
+        [Fact]
         public void MeetingTheTargetsPlaysTheWinSequenceThenTheSettlement()
         {
             using (var p = new Player())

@@ -22,5 +22,20 @@ namespace Game.Tests
                 Assert.Equal(new[] { "R", "Y", "B", "G" }, info.color.ToArray());
             }
         }
+
+        [Fact]
+        public void EveryLevelTheConfigListsHasABoardAndATarget()
+        {
+            using (new Player(boot: false))
+            {
+                Assert.Equal(280, LevelConfig.Instance.m_LevelList.Count);
+                foreach (LevelInfo level in LevelConfig.Instance.m_LevelList)
+                {
+                    LevelGameInfo info = LevelManager.Instance.GetLevelInfo(level.levelId);
+                    Assert.Equal(81, info.map.Count);
+                    Assert.True(info.target != null || info.bossInfo != null);
+                }
+            }
+        }
     }
 }

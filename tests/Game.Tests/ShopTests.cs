@@ -56,7 +56,7 @@ namespace Game.Tests
                 // The bundled list, while the server offers none.
                 ProductInfoCenter center = ProductInfoCenter._instance;
                 p.Run(2);
-                Assert.Equal("coins_100", center.GetGoldProList().Single().thirdId);
+                Assert.Equal("coins_100", center.GetGoldProList().First().thirdId);
                 Assert.Contains("coins_100", ES2.Load<string>("productInfoList"));
 
                 // The next start: the server's list when the user id arrives.
@@ -92,7 +92,7 @@ namespace Game.Tests
             {
                 int coins = GameInfoManager.CreateInstance().coinAmount;
                 p.Command("tap Canvas/MapTop/CoinAdd");
-                Assert.Equal(1, Rows<ShowGoldProduct>());
+                Assert.Equal(2, Rows<ShowGoldProduct>());
 
                 p.Command("tap " + Shop + "/Scroll/Content/StoreGoodsCoins(Clone)/BuyBtn");
                 Assert.Equal(new[] { "coins_100" }, StoreStandIn.Initiated);
@@ -104,6 +104,23 @@ namespace Game.Tests
                 Assert.Null(GameObject.Find("CommonTipUI/PurchaseFailureTip"));
                 // The row takes taps again.
                 Assert.True(GameObject.Find(Shop + "/Scroll/Content/StoreGoodsCoins(Clone)/BuyBtn").GetComponent<UnityEngine.UI.Button>().enabled);
+            }
+        }
+
+        [Fact]
+        public void PastLevelSixTheShopListsTwoItemPacksAndOneCoinPackBesideTheNoAdsOfferThenAllUnderMoreOffers()
+        {
+            using (Player p = EventsTests.Map(10, EventsTests.NoNewRush))
+            {
+                p.Command("tap Canvas/MapTop/CoinAdd");
+                Assert.True(GameObject.Find(Shop + "/AdsFree").activeSelf);
+                Assert.Equal(2, Rows<ShowProduct>());
+                Assert.Equal(1, Rows<ShowGoldProduct>());
+
+                p.Command("tap " + Shop + "/Scroll/Content/More Offers");
+                Assert.Equal(3, Rows<ShowProduct>());
+                Assert.Equal(4, Rows<ShowGoldProduct>());
+                Assert.Equal("Small Pack", GameObject.Find(Shop + "/Scroll/Content/StoreGoodsProps(Clone)/Name").GetComponent<Text>().text);
             }
         }
 
