@@ -1,6 +1,9 @@
 // Stands in for the game's own server as a process: starts GameServer.Server on GAME_SERVER_PORT
-// (default 5123), prints its URL and runs until Ctrl-C or the process is stopped.
+// (default 5123) with the catalogue, events and config of the JSON file GAME_SERVER_DATA names (if
+// any), prints its URL, then a line for each action answered, and runs until Ctrl-C or the process
+// is stopped.
 using System;
+using System.IO;
 using System.Threading;
 
 namespace GameServer
@@ -16,6 +19,12 @@ namespace GameServer
             }
             using (Server server = new Server(port))
             {
+                string data = Environment.GetEnvironmentVariable("GAME_SERVER_DATA");
+                if (!string.IsNullOrEmpty(data))
+                {
+                    server.Load(File.ReadAllText(data));
+                }
+                server.Log = Console.Out;
                 server.Start();
                 Console.WriteLine(server.Url);
                 ManualResetEventSlim done = new ManualResetEventSlim(false);

@@ -280,6 +280,10 @@ namespace Game.Tests
                 Assert.Equal(1, WinStreakLevelActivities.Instance().LevelActData().GetWinedCount());
                 // The next level starts with a rainbow fruit.
                 Assert.Equal(PropsEffectType.ElimAnyColor, WinStreakLevelActivities.Instance().GetCurrentLevelPropsList().Single().effectType);
+                // Its start dialog shows the streak's bar.
+                CommonTipUI.Instance.ShowLevelTaskTip(LevelConfig.Instance.GetLevelInfo(4), "Game", null);
+                p.Run(1);
+                Assert.NotNull(GameObject.Find("CommonTipUI/LevelTaskTipUI(Clone)/WinStreak/Bg").GetComponent<Image>().sprite);
 
                 EndLevel(p, 4, false);
                 Assert.False(ES2.Exists("ws_data"));

@@ -153,6 +153,16 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void Job28_AChestOnTheHighestLevelOfASaveWithoutAUserIdStays()
+        {
+            // The first sync makes the user; the server holds no game of its own to restore.
+            using (Player p = Player.OnMap(30))
+            {
+                Assert.StartsWith("30,", PlayerPrefs.GetString(CommonDefine.JEWELBOX));
+            }
+        }
+
         static void Lives(string amount, string checkedAt, string minutes, string seconds)
         {
             ArchiveManager.SetString("LifeAmount", amount);

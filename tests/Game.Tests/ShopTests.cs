@@ -3,10 +3,9 @@
 // runs is tested from behind that check.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
-using System.Net;
 using System.Reflection;
-using System.Threading;
 using LitJson;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -194,39 +193,6 @@ namespace Game.Tests
             }
         }
 
-        // The product pictures' host, on the game server's address under /pics/ where the game
-        // downloads them: every picture is a few bytes.
-        sealed class Pictures : IDisposable
-        {
-            readonly HttpListener listener = new HttpListener();
-
-            public Pictures(Player p)
-            {
-                listener.Prefixes.Add(p.Server.Url + "pics/");
-                listener.Start();
-                new Thread(() =>
-                {
-                    try
-                    {
-                        while (true)
-                        {
-                            HttpListenerContext ctx = listener.GetContext();
-                            ctx.Response.OutputStream.Write(new byte[] { 1, 2, 3, 4 }, 0, 4);
-                            ctx.Response.Close();
-                        }
-                    }
-                    catch (Exception)
-                    {
-                    }
-                }) { IsBackground = true }.Start();
-            }
-
-            public void Dispose()
-            {
-                listener.Close();
-            }
-        }
-
         static Server.PromInfo Promotion(string type, long endHours, string showInterval = "0")
         {
             long now = CommonUtil.GetTimeStamps();
@@ -237,15 +203,12 @@ namespace Game.Tests
         [Fact]
         public void PromotionPopsUpOnTheFirstMapEntryAndItsIconCountsDownToTheEnd()
         {
-            Pictures pictures = null;
             using (Player p = EventsTests.Map(3, q =>
             {
-                pictures = new Pictures(q);
                 Catalogue(q);
                 q.Server.Promotion = Promotion("1", 5);
                 EventsTests.NoNewRush(q);
             }))
-            using (pictures)
             {
                 p.Run(1);
                 GameObject tip = GameObject.Find("CommonTipUI/PromotionTipUI");
@@ -274,15 +237,12 @@ namespace Game.Tests
         [Fact]
         public void OneTimePromotionIsReportedAndWaitsItsInterval()
         {
-            Pictures pictures = null;
             using (Player p = EventsTests.Map(3, q =>
             {
-                pictures = new Pictures(q);
                 Catalogue(q);
                 q.Server.Promotion = Promotion("7", -100, "3600");
                 EventsTests.NoNewRush(q);
             }))
-            using (pictures)
             {
                 // Type 7 ignores the period; its show is reported to the server.
                 Assert.NotNull(GameObject.Find("CommonTipUI/PromotionTipUI"));
@@ -297,6 +257,28 @@ namespace Game.Tests
                 Assert.False(PromotionTip.canPopup());
                 ArchiveManager.SetString("HighestPassedLevel", "3");
                 Assert.True(PromotionTip.canPopup());
+            }
+        }
+
+        // The data the README's start command gives the server stand-in: a catalogue the game
+        // takes, a running win streak, a promotion that pops up with its picture, and the config.
+        [Fact]
+        public void ShippedServerDataReachesTheShopTheWinStreakThePromotionAndTheConfig()
+        {
+            using (Player p = EventsTests.Map(30, q =>
+            {
+                q.Server.Load(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData.json")));
+                EventsTests.NoNewRush(q);
+            }))
+            {
+                Assert.Equal(new[] { "coins_200", "coins_1200" }, ProductInfoCenter._instance.GetGoldProList().Select(g => g.thirdId));
+                Assert.Equal(new[] { "booster_pack", "lives_pack" }, ProductInfoCenter._instance.GetProductList().Select(g => g.thirdId));
+                Assert.Equal(10, ArchiveManager.GetInt("key_int_level_for_gift", 0));
+
+                p.Command("tap CommonTipUI/CommonCanvas/WinStreakMainUI/Anim/CloseBtn");
+                Assert.True(WinStreakLevelActivities.Instance().IsInAct());
+                Assert.Equal("Sale Pack", GameObject.Find("CommonTipUI/PromotionTipUI").GetComponent<PromotionTip>().title.text);
+                Assert.EndsWith(" days left", UnityEngine.Object.FindObjectOfType<PromotionEntrance>().mCountdownText.text);
             }
         }
 
