@@ -93,19 +93,33 @@ namespace Example
             gameUI.m_StarGetSprite = Resources.Load<Sprite>("Textures/Game/StarGet");
             gameUI.m_StarNotSprite = Resources.Load<Sprite>("Textures/Game/StarNot");
             Wire(gameUI);
+            // The five-moves-left tip: shown by GameUI, it plays in and out through its clips' events.
+            Animation remain = gameUI.m_RemainTip.gameObject.AddComponent<Animation>();
+            Set(remain, "m_Events", new List<ClipEvent> {
+                new ClipEvent { clip = "ShowRemainStepTipAnim", time = 0.5f, functionName = "RemainTipAnimCompleted" },
+                new ClipEvent { clip = "ShowRemainStepTipOutAnim", time = 0.5f, functionName = "RemainTipOutAnimCompleted" } });
+            gameUI.m_RemainTip.gameObject.AddComponent<RemainTipAnimControl>();
+            gameUI.m_RemainTip.gameObject.SetActive(false);
             game.m_GameUI = gameUI;
             TargetTipUI tip = Child<TargetTipUI>(canvas, "TargetTipUI");
             tip.m_TargetUI = TargetBar(tip, "TargetUI");
             Wire(tip);
+            tip.gameObject.SetActive(false);
             game.m_TargetTipUI = tip;
             game.m_LevelGameOverTipUI = Dialog<LevelGameOverTipUI>(canvas, "LevelGameOverTipUI");
-            // The sale the out-of-moves dialog offers beside its moves.
+            // The sale the out-of-moves dialog offers beside its moves, hidden until it has one.
             Wire(game.m_LevelGameOverTipUI.failPromotionUI.AddComponent<FailPromotionUI>());
+            game.m_LevelGameOverTipUI.failPromotionUI.SetActive(false);
             game.m_LevelCompletedTipUI = Dialog<LevelCompletedTipUI>(canvas, "LevelCompletedTipUI");
             game.m_LevelSettlementUI = Dialog<LevelSettlementUI>(canvas, "LevelSettlementUI");
             game.m_LevelFailedUI = Dialog<LevelFailedUI>(canvas, "LevelFailedUI");
             game.m_EndGameUI = Dialog<LevelEndGameUI>(canvas, "LevelEndGameUI");
             game.m_QuitGameTipUI = Dialog<QuitGameTipUI>(canvas, "QuitGameTipUI");
+            // Its win-streak bar: four boosters, each an image with its count.
+            for (int i = 0; i < 4; i++)
+            {
+                Child<Text>(Child<Image>(game.m_QuitGameTipUI.m_DialogProps, "Props" + i), "Count");
+            }
             game.m_LevelSettlementUI.m_LevelText.GetComponent<Localize>().mTerm = "Level_Num";
             game.m_LevelFailedUI.m_LevelText.GetComponent<Localize>().mTerm = "Level_Num";
             // The settlement's stars light through their animations.
@@ -136,6 +150,7 @@ namespace Example
             teach.mTutorObj = Child<Transform>(teach, "Tutorial").gameObject;
             teach.TeachDialog = Child<TutorialDialog>(teach.mTutorObj.transform, "CanvasDialog");
             Wire(teach.TeachDialog);
+            teach.TeachDialog.gameObject.SetActive(false);
             teach.TopImageList = new Sprite[7];
             for (int i = 0; i < teach.TopImageList.Length; i++)
             {

@@ -274,7 +274,7 @@ namespace ZalvoRo
 			// All children are reset first so a lower count does not leave old props visible.
 			foreach (var item in objList) {
 				CommonUtil.SetActiveSafe (item.gameObject, false);
-				item.GetComponentInChildren<Text> ().text = string.Empty;
+				item.GetComponentInChildren<Text> (true).text = string.Empty;
 			}
 			// The count is capped at 7. Steps 1 to 4 turn on children 0 to 3, with child 3 showing
 			// +3 moves. Steps 5 to 7 reuse slot i % 4. For example, 7 gives child 1 "x2", child 2

@@ -400,6 +400,7 @@ namespace Game.Tests
                 p.Command("swap 2 1 2 0");
                 Assert.Equal("70%", boss.m_ProgressText.text);
                 Settle(p);
+                Assert.Same(SoundControl.Instance.hit_boss, SoundControl.Instance.mAudiosource3.LastPlayed);
 
                 // Eight more reds, scattered, and a universal piece beside one of them.
                 Paint("0,2=R", "2,2=R", "4,2=R", "6,2=R", "0,4=R", "2,4=R", "4,4=R", "6,4=R", "5,2=@");

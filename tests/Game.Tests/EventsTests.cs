@@ -139,6 +139,9 @@ namespace Game.Tests
                     p.Command("tap CommonTipUI/LevelRushTip/Anim/ContinueBtn");
                 }
                 RushOn43And48();
+                // The box shows its countdown once its shine and fade have played.
+                p.Run(3);
+                Assert.Matches(@"^(29|30):\d\d:\d\d$", GameObject.Find("LevelStarBtn43").GetComponentInChildren<GiftBoxControl>().mTimeText.text);
 
                 // Level 43 reached: its box opens on the map and the gift is granted.
                 ArchiveManager.SetString("HighestPassedLevel", "43");
@@ -148,11 +151,8 @@ namespace Game.Tests
                 Assert.Equal("1", ArchiveManager.GetString(CommonDefine.GIFTBOX1_LEVEL_CLICKED));
                 Assert.True(Stock() > before || ArchiveManager.GetString(CommonDefine.GIFTBOX_UNLIMITEDLIFE_HASSEND) == "send");
 
-                // The box's animations end (their clips call these), then the player claims.
-                GameObject.Find("CommonTipUI/GiftReward(Clone)/GiftBoxDown").SendMessage("GiftBoxDownCompleted");
-                p.Run(1);
-                GameObject.Find("CommonTipUI/GiftReward(Clone)/GiftBox3").SendMessage("GiftBoxRotateCompleted");
-                p.Run(2);
+                // The box drops and opens (its clips' events end each step), then the player claims.
+                p.Run(3);
                 p.Command("tap CommonTipUI/GiftReward(Clone)/GiftBox3/ClaimButton");
                 p.Run(2);
                 Assert.Null(GameObject.Find("CommonTipUI/GiftReward(Clone)"));
@@ -274,6 +274,8 @@ namespace Game.Tests
             {
                 Assert.NotNull(GameObject.Find("CommonTipUI/CommonCanvas/WinStreakMainUI"));
                 p.Run(1);
+                // Its bird has swung in with a bubble.
+                Assert.NotNull(GameObject.Find("CommonTipUI/CommonCanvas/WinStreakMainUI/Anim/Bird").transform.Find("BuddlePartice(Clone)"));
                 Assert.Equal("0/7", UnityEngine.Object.FindObjectOfType<WinStreakEntrance>().mProgress.text);
 
                 EndLevel(p, 3, true);
@@ -284,6 +286,34 @@ namespace Game.Tests
                 EndLevel(p, 4, false);
                 Assert.False(ES2.Exists("ws_data"));
                 Assert.Empty(WinStreakLevelActivities.Instance().GetCurrentLevelPropsList());
+            }
+        }
+
+        [Fact]
+        public void WinStreakShowsOnTheNextLevelAndQuittingItLosesTheStreak()
+        {
+            GameServer.WinSkInfo running = Streak(-24, 48);
+            using (Player p = Map(5, q =>
+            {
+                q.Server.WinStreak = running;
+                NoNewRush(q);
+                ES2.Save(LitJson.JsonMapper.ToJson(running), "ws_server_first_date");
+                ES2.Save("{\"mWinStreakShowLevelId\":5,\"mWindCount\":2,\"mCurrentOptiId\":\"5\"}", "ws_data");
+            }))
+            {
+                p.Command("tap CommonTipUI/CommonCanvas/WinStreakMainUI/Anim/CloseBtn");
+                p.Command("tap LevelStarBtn6");
+                // Two wins: two boosters on the start dialog's streak bar.
+                Assert.Equal(2, GameObject.Find("CommonTipUI/LevelTaskTipUI(Clone)/WinStreak/Icons").transform.childCount);
+
+                p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/PlayButton");
+                p.Command(p.Command("hint").Trim());
+                p.Run(5);
+                p.Command("tap UICamera/GameCanvas/Menu/MenuButton");
+                p.Command("tap UICamera/GameCanvas/Menu/MenuBg/MenuItems/FeedbackButton");
+                p.Command("tap UICamera/GameCanvas/QuitGameTipUI/m_QuitButton");
+                Assert.Equal("LevelMap", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                Assert.False(ES2.Exists("ws_data"));
             }
         }
 

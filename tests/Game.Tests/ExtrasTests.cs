@@ -196,6 +196,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ReplayFromTheQuitDialogWaitsBehindTheStartDialogUntilPlay()
+        {
+            using (Player p = Player.OnMap(10))
+            {
+                p.Command("tap LevelStarBtn1");
+                Play(p);
+                Move(p);
+                p.Command("tap UICamera/GameCanvas/Menu/MenuButton");
+                p.Command("tap UICamera/GameCanvas/Menu/MenuBg/MenuItems/FeedbackButton");
+                p.Command("tap UICamera/GameCanvas/QuitGameTipUI/m_ReplayButton");
+                p.Run(3f);
+
+                Assert.Equal(GameState.None, GameController.Instance.GetGameState());
+                Play(p);
+            }
+        }
+
+        [Fact]
         public void BackOnTheMapAsksBeforeLeaving()
         {
             using (Player p = Player.OnMap(10))
@@ -259,6 +277,17 @@ namespace Game.Tests
                 p.Command("tap UICamera/TeachCanvas/Tutorial/CanvasDialog/SkipButton");
                 Assert.Equal("2", ArchiveManager.GetString("lv1TeachPassed"));
                 Assert.False(TeachManager.Instance.isInTeach);
+            }
+        }
+
+        [Fact]
+        public void APassedTutorialShowsNoDialog()
+        {
+            using (Player p = Player.OnMap(1, "lv2TeachPassed", "2"))
+            {
+                p.Command("tap LevelStarBtn2");
+                Play(p);
+                Assert.DoesNotContain("tutorial", p.Command("show"));
             }
         }
 

@@ -143,6 +143,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FiveMovesLeftFlashesItsTipOnce()
+        {
+            using (var p = new Player())
+            {
+                BoardRulesTests.Play(p, 7);
+                for (int i = 0; i < 5; i++)
+                {
+                    BoardRulesTests.MoveInTheCorner(p);
+                }
+                p.Run(2);
+                Assert.Equal("5", GameController.Instance.m_GameUI.m_RemainMoves.text);
+                var tip = GameController.Instance.m_GameUI.m_RemainTip;
+                Assert.Equal(new[] { "ShowRemainStepTipAnim", "ShowRemainStepTipOutAnim" }, tip.GetComponent<Animation>().PlayedClips);
+                Assert.False(tip.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
         public void ClearedPiecesAreFilledFromAboveAndFromTheTopThenCascadesScoreDouble()
         {
             using (var p = new Player())

@@ -47,6 +47,8 @@ namespace Game.Tests
             p.Run(1);
             LevelGameOverTipUI tip = GameController.Instance.m_LevelGameOverTipUI;
             Assert.True(tip.gameObject.activeInHierarchy);
+            // No sale to offer: its row stays hidden.
+            Assert.False(tip.failPromotionUI.activeSelf);
             Assert.Equal(GameState.OutOfMoves, GameController.Instance.GetGameState());
             Assert.Equal("0", MovesLeft());
             return tip;

@@ -230,6 +230,11 @@ namespace Game.Tests
                 p.Command("tap Canvas/SweetHugTip/PlayNowButton");
                 Assert.Null(GameObject.Find("Canvas/SweetHugTip"));
                 Assert.Contains("utm_medium%3DMap", Assert.Single(Application.OpenedUrls));
+
+                // Opened again, its Close hides it.
+                p.Command("tap Canvas/SweetHug");
+                p.Command("tap Canvas/SweetHugTip/CloseButton");
+                Assert.Null(GameObject.Find("Canvas/SweetHugTip"));
             }
         }
 

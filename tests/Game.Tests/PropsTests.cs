@@ -53,6 +53,7 @@ namespace Game.Tests
 
                 Assert.NotSame(hit, ChessManager.Instance.gridChess[4, 4]);
                 Assert.Equal(0, Tools(PropsEffectType.ElimOne));
+                Assert.Same(SoundControl.Instance.hammer, SoundControl.Instance.mAudiosource2.LastPlayed);
             }
         }
 
