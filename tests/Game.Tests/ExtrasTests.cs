@@ -218,16 +218,23 @@ namespace Game.Tests
             }
         }
 
+        // Level 1 from the map, one move, then the menu's quit item.
+        static Player QuitDialogAfterAMove()
+        {
+            Player p = Player.OnMap(10);
+            p.Command("tap LevelStarBtn1");
+            Play(p);
+            Move(p);
+            p.Command("tap UICamera/GameCanvas/Menu/MenuButton");
+            p.Command("tap UICamera/GameCanvas/Menu/MenuBg/MenuItems/FeedbackButton");
+            return p;
+        }
+
         [Fact]
         public void QuitDialogOpenedAgainQuitsTheLevelOnce()
         {
-            using (Player p = Player.OnMap(10))
+            using (Player p = QuitDialogAfterAMove())
             {
-                p.Command("tap LevelStarBtn1");
-                Play(p);
-                Move(p);
-                p.Command("tap UICamera/GameCanvas/Menu/MenuButton");
-                p.Command("tap UICamera/GameCanvas/Menu/MenuBg/MenuItems/FeedbackButton");
                 p.Command("tap UICamera/GameCanvas/QuitGameTipUI/m_CloseButton");
                 Assert.Null(Player.Showing<QuitGameTipUI>());
                 p.Command("tap UICamera/GameCanvas/Menu/MenuButton");
@@ -237,6 +244,19 @@ namespace Game.Tests
                 Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
                 // One quit from the menu is logged (event 11).
                 Assert.Single(EventItemUtil.GetInstance().GetEventItemInfoFromLocal().eventList, e => e.category == "11");
+            }
+        }
+
+        [Fact]
+        public void ReplayFromTheQuitDialogWaitsBehindTheStartDialogUntilPlay()
+        {
+            using (Player p = QuitDialogAfterAMove())
+            {
+                p.Command("tap UICamera/GameCanvas/QuitGameTipUI/m_ReplayButton");
+                p.Run(3f);
+
+                Assert.Equal(GameState.None, GameController.Instance.GetGameState());
+                Play(p);
             }
         }
 
@@ -304,6 +324,17 @@ namespace Game.Tests
                 p.Command("tap UICamera/TeachCanvas/Tutorial/CanvasDialog/SkipButton");
                 Assert.Equal("2", ArchiveManager.GetString("lv1TeachPassed"));
                 Assert.False(TeachManager.Instance.isInTeach);
+            }
+        }
+
+        [Fact]
+        public void APassedTutorialShowsNoDialog()
+        {
+            using (Player p = Player.OnMap(1, "lv2TeachPassed", "2"))
+            {
+                p.Command("tap LevelStarBtn2");
+                Play(p);
+                Assert.DoesNotContain("tutorial", p.Command("show"));
             }
         }
 
