@@ -1,12 +1,14 @@
 // The start: plays the Unity player's part and no more. It sets the data folder, registers a builder
 // for each scene the game loads, loads the first scene, steps the player loop, then takes the
-// player's input as typed lines (tap, swap, hint, wait, show, quit).
+// player's input as typed lines (tap, swap, key, hint, wait, pause, resume, show, quit).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -57,10 +59,21 @@ namespace Example
         }
 
         /// <summary>
-        /// Registers the scenes and loads the first one, on a player the host has reset.
+        /// Sets the device's language and country (DEVICE_LANGUAGE, a SystemLanguage name, and
+        /// DEVICE_COUNTRY), registers the scenes and loads the first one, on a player the host has reset.
         /// </summary>
         public static void Start()
         {
+            string language = Environment.GetEnvironmentVariable("DEVICE_LANGUAGE");
+            if (!string.IsNullOrEmpty(language))
+            {
+                Application.systemLanguage = Enum.Parse<SystemLanguage>(language);
+            }
+            string country = Environment.GetEnvironmentVariable("DEVICE_COUNTRY");
+            if (!string.IsNullOrEmpty(country))
+            {
+                AndroidJavaObject.Answers["java.util.Locale.getDefault.getCountry"] = country;
+            }
             Scenes.Register();
             SceneManager.LoadScene(0);
         }
@@ -79,8 +92,19 @@ namespace Example
                 case "swap":
                     Swap(int.Parse(words[1]), int.Parse(words[2]), int.Parse(words[3]), int.Parse(words[4]));
                     break;
+                case "key":
+                    // A key press, as Input and the IMGUI events see it; Escape is Android's Back.
+                    KeyCode key = Enum.Parse<KeyCode>(words[1]);
+                    Input.PressKey(key);
+                    Event.QueueKey(key);
+                    break;
                 case "hint":
                     output = Hint() + "\n";
+                    break;
+                case "pause":
+                case "resume":
+                    // The app goes to the background or comes back.
+                    EngineHost.ApplicationPause(words[0] == "pause");
                     break;
                 case "wait":
                     EngineHost.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
@@ -88,7 +112,7 @@ namespace Example
                 case "show":
                     return Show();
                 default:
-                    return "commands: tap PATH | swap X1 Y1 X2 Y2 | hint | wait SECONDS | show | quit\n";
+                    return "commands: tap PATH | swap X1 Y1 X2 Y2 | key NAME | hint | wait SECONDS | pause | resume | show | quit\n";
             }
             EngineHost.Run(StepSeconds);
             return output;
@@ -164,8 +188,9 @@ namespace Example
         }
 
         /// <summary>
-        /// The active scene, the open dialogs with their texts, coins and lives, and in a level the
-        /// board with its counters.
+        /// The active scene, the open dialogs and popups with their texts, coins and lives, the
+        /// map's top bar, in a level the board with its counters, the boss and the cells, then
+        /// what the game asked of the outside since the last show.
         /// </summary>
         public static string Show()
         {
@@ -174,15 +199,48 @@ namespace Example
             GameInfoManager info = GameInfoManager.CreateInstance();
             sb.AppendLine(string.Format("coins {0}, lives {1}", info.coinAmount, info.lifeAmount));
             Dialogs<BaseTipUI>(sb, "dialog ");
+            Dialogs<SpecialTipUI>(sb, "dialog ");
             Dialogs<LevelCompletedTipUI>(sb, "dialog ");
+            Dialogs<GiftRewardControl>(sb, "popup ");
+            Dialogs<LifeFullTipsUI>(sb, "popup ");
             Dialogs<TutorialDialog>(sb, "tutorial ");
+            foreach (MapTopPanelControl top in UnityEngine.Object.FindObjectsOfType<MapTopPanelControl>())
+            {
+                sb.AppendLine("top" + Texts(top.gameObject));
+            }
             if (SceneManager.GetActiveScene().name == "Game" && ChessManager.Instance != null && GameController.Instance.levelInfo != null)
             {
                 sb.AppendLine(string.Format("level {0}, {1}, score {2}", GameController.Instance.levelInfo.levelId, GameController.Instance.GetGameState(), ScoreManager.Instance.totlaScore));
                 sb.AppendLine("ui" + Texts(GameController.Instance.m_GameUI.gameObject));
+                if (GridManager.Instance.bossUI != null)
+                {
+                    sb.AppendLine("boss" + Texts(GridManager.Instance.bossUI.gameObject));
+                }
                 sb.Append(Board());
+                sb.Append(Cells());
             }
+            Calls(sb, "device ", AndroidJavaObject.Calls);
+            Calls(sb, "url ", Application.OpenedUrls);
+            Calls(sb, "ad ", AdCalls.Calls);
+            Calls(sb, "analytics event ", GoogleAnalyticsV4.Events);
+            Calls(sb, "analytics timing ", GoogleAnalyticsV4.Timings);
+            Calls(sb, "appsflyer ", AppsFlyer.Events);
+            Calls(sb, "facebook login ", FBStandIn.Logins);
+            Calls(sb, "facebook share ", FBStandIn.Shares);
             return sb.ToString();
+        }
+
+        // How many of each stand-in's recorded calls the last show printed.
+        static readonly Dictionary<List<string>, int> s_Shown = new Dictionary<List<string>, int>();
+
+        static void Calls(StringBuilder sb, string label, List<string> calls)
+        {
+            s_Shown.TryGetValue(calls, out int shown);
+            foreach (string call in calls.Skip(shown <= calls.Count ? shown : 0))
+            {
+                sb.AppendLine(label + call);
+            }
+            s_Shown[calls] = calls.Count;
         }
 
         static void Dialogs<T>(StringBuilder sb, string label) where T : Component
@@ -221,24 +279,71 @@ namespace Example
         /// </summary>
         public static string Board()
         {
+            return Rows(1, (x, y) =>
+            {
+                ZalvoRo.Grid grid = GridManager.Instance.gridCells[x, y];
+                return grid == null || !grid.hasChess ? " " : Piece(ChessManager.Instance.gridChess[x, y]);
+            });
+        }
+
+        // A grid of text, top row first, each cell right-aligned in width, the columns numbered below.
+        static string Rows(int width, Func<int, int, string> cell)
+        {
             StringBuilder sb = new StringBuilder();
             for (int y = CommonDefine.MapMaxRows - 1; y >= 0; y--)
             {
                 sb.Append(y).Append(' ');
                 for (int x = 0; x < CommonDefine.MapMaxColumns; x++)
                 {
-                    ZalvoRo.Grid grid = GridManager.Instance.gridCells[x, y];
-                    Chess chess = ChessManager.Instance.gridChess[x, y];
-                    sb.Append(grid == null || !grid.hasChess ? "  " : " " + Piece(chess));
+                    sb.Append(' ').Append(cell(x, y).PadLeft(width));
                 }
                 sb.AppendLine();
             }
             sb.Append("  ");
             for (int x = 0; x < CommonDefine.MapMaxColumns; x++)
             {
-                sb.Append(' ').Append(x);
+                sb.Append(' ').Append(x.ToString().PadLeft(width));
             }
             return sb.AppendLine().ToString();
+        }
+
+        /// <summary>
+        /// When a cell holds more than a plain cell, the cells' codes as the level files write
+        /// them, top row first: the ice (5, 55) then the obstacle (6 to 66666 cream, 7 fence, 9
+        /// pectin, 10 paper, 17 boss, 22 to 22222 firefly, 231 232 monster, 250 to 252 pie), '.' a
+        /// plain cell; then each secret box, discolour piece and timer with its colour and value.
+        /// </summary>
+        public static string Cells()
+        {
+            StringBuilder pieces = new StringBuilder();
+            string[,] codes = new string[CommonDefine.MapMaxColumns, CommonDefine.MapMaxRows];
+            int width = 1;
+            bool plain = true;
+            for (int y = CommonDefine.MapMaxRows - 1; y >= 0; y--)
+            {
+                for (int x = 0; x < CommonDefine.MapMaxColumns; x++)
+                {
+                    ZalvoRo.Grid grid = GridManager.Instance.gridCells[x, y];
+                    if (grid == null || grid.gridType == GridType.Invalid)
+                    {
+                        codes[x, y] = "";
+                        continue;
+                    }
+                    string code = (grid.gridType == GridType.Normal ? "" : ((int)grid.gridType).ToString())
+                        + (grid.gridObstacleType == GridObstacleType.Normal ? "" : ((int)grid.gridObstacleType).ToString());
+                    codes[x, y] = code == "" ? "." : code;
+                    width = Math.Max(width, code.Length);
+                    plain &= code == "";
+                    Chess chess = ChessManager.Instance.gridChess[x, y];
+                    if (chess != null && (chess.chessType == ChessType.SecretBox || chess.chessType == ChessType.Discolor || chess.chessType == ChessType.Timer))
+                    {
+                        string value = chess.chessType == ChessType.Timer ? " " + (chess.RetrieveRemainTime() ?? chess.chessValue)
+                            : chess.chessType == ChessType.SecretBox ? string.Format(" {0:D11}", chess.chessValue) : "";
+                        pieces.AppendLine(string.Format("piece {0} {1} {2} {3}{4}", x, y, chess.chessType, chess.chessColor, value));
+                    }
+                }
+            }
+            return (plain ? "" : Rows(width, (x, y) => codes[x, y])) + pieces;
         }
 
         static string Piece(Chess chess)

@@ -221,15 +221,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Job43_QuitDialogInALevelListsTheBannerShownThenHiddenOnClose()
+        {
+            using (Player p = OnMap(8, "0"))
+            {
+                StartLevel(p, 9);
+                p.Command(Example.Program.Hint());
+                p.Command("show");
+                p.Command("key Escape");
+                Assert.EndsWith("ad admob banner shown\nappsflyer QuitGame_banner_InGame Admob Ad Show|\n", p.Command("show"));
+                p.Command("tap UICamera/GameCanvas/QuitGameTipUI/m_CloseButton");
+                Assert.EndsWith("ad admob banner hidden\n", p.Command("show"));
+            }
+        }
+
+        [Fact]
         public void Job43_NoBannerForNewOrPayingPlayers()
         {
             foreach (Tuple<int, string> c in new[] { Tuple.Create(5, "0"), Tuple.Create(9, "1") })
             {
                 using (Player p = OnMap(c.Item1, c.Item2))
                 {
-                    Assert.NotNull(OpenExitDialog(p));
-                    BannerView banner = UnityEngine.Object.FindObjectOfType<AdManager>() != null ? Banner() : null;
-                    Assert.False(banner != null && banner.IsShowing, "highest " + c.Item1 + ", buy sign " + c.Item2);
+                    p.Command("key Escape");
+                    string show = p.Command("show");
+                    Assert.Contains("dialog ExitConfirmTipUI", show);
+                    Assert.DoesNotContain("banner shown", show);
                 }
             }
         }

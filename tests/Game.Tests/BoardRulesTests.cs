@@ -196,7 +196,7 @@ namespace Game.Tests
                 Assert.Equal(GridObstacleType.DoubleCream, Cell(1, 4).gridObstacleType);
                 Paint("0,5=R", "1,5=R", "2,6=R");
                 p.Command("swap 2 6 2 5");
-                Assert.Equal(GridObstacleType.Cream, Cell(1, 4).gridObstacleType);
+                Assert.Contains("\n4      .     6     .     6     .   666     .  6666     .\n", p.Command("show"));
                 Assert.Equal("7", Remaining("Cream"));
                 Settle(p);
 
@@ -325,7 +325,7 @@ namespace Game.Tests
                 for (int left = 2; left >= 0; left--)
                 {
                     MoveInTheCorner(p);
-                    Assert.Equal(left, timer.RetrieveRemainTime());
+                    Assert.Contains("piece 4 4 Timer Blue " + left + "\n", p.Command("show"));
                 }
                 p.Run(2);
                 Assert.Equal(GameState.OutOfTime, GameController.Instance.GetGameState());
@@ -398,7 +398,7 @@ namespace Game.Tests
                 Assert.Equal("100%", boss.m_ProgressText.text);
                 Paint("0,0=R", "1,0=R", "2,1=R");
                 p.Command("swap 2 1 2 0");
-                Assert.Equal("70%", boss.m_ProgressText.text);
+                Assert.Contains("boss | Text: 70%\n", p.Command("show"));
                 Settle(p);
 
                 // Eight more reds, scattered, and a universal piece beside one of them.

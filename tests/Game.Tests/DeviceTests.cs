@@ -44,34 +44,36 @@ namespace Game.Tests
         {
             using (Player p = Player.OnMap(3))
             {
-                AndroidJavaObject.Calls.Clear();
-                EngineHost.ApplicationPause(true);
-                p.Run(0.1f);
-                // Below the spinner's level: the next chest level's reminder, an hour on, daily.
-                Assert.Contains(AndroidJavaObject.Calls, c => c.StartsWith(Notifications + "SetNotification(True, 86400000, 4, 3600000,"));
+                p.Command("show");
+                p.Command("pause");
+                p.Command("resume");
+                // Below the spinner's level: the next chest level's reminder, an hour on, daily;
+                // going away and coming back each schedule it.
+                string reminder = "device " + Notifications + "SetNotification(True, 86400000, 4, 3600000,";
+                Assert.Equal(2, p.Command("show").Split('\n').Count(l => l.StartsWith(reminder)));
             }
         }
 
         [Fact]
         public void ChineseDevicePicksChineseUnlessTheCountryIsHongKong()
         {
+            Environment.SetEnvironmentVariable("DEVICE_LANGUAGE", "ChineseTraditional");
             try
             {
-                using (new Player(boot: false))
+                foreach (var (country, language) in new[] { ("TW", "CN(TW)"), ("HK", "EN") })
                 {
-                    Application.systemLanguage = SystemLanguage.ChineseTraditional;
-                    AndroidJavaObject.Answers["java.util.Locale.getDefault.getCountry"] = "TW";
-                    LanguageUtils.InitLanguage();
-                    Assert.Equal("CN(TW)", PlayerPrefs.GetString(LanguageUtils.CURRENT_LANGUAGE));
-
-                    AndroidJavaObject.Answers["java.util.Locale.getDefault.getCountry"] = "HK";
-                    LanguageUtils.InitLanguage();
-                    Assert.Equal("EN", PlayerPrefs.GetString(LanguageUtils.CURRENT_LANGUAGE));
+                    Environment.SetEnvironmentVariable("DEVICE_COUNTRY", country);
+                    using (Player p = new Player())
+                    {
+                        p.Run(0.1f);
+                        Assert.Equal(language, PlayerPrefs.GetString(LanguageUtils.CURRENT_LANGUAGE));
+                    }
                 }
             }
             finally
             {
-                Application.systemLanguage = SystemLanguage.English;
+                Environment.SetEnvironmentVariable("DEVICE_LANGUAGE", null);
+                Environment.SetEnvironmentVariable("DEVICE_COUNTRY", null);
             }
         }
 
@@ -80,12 +82,11 @@ namespace Game.Tests
         {
             using (Player p = Player.OnMap(10))
             {
-                Input.PressKey(KeyCode.Escape);
-                p.Run(1f);
-                AndroidJavaObject.Calls.Clear();
+                p.Command("key Escape");
+                p.Command("show");
                 p.Command("tap CommonTipUI/ExitConfirmTipUI/Background/QuitButton");
                 p.Run(4f);
-                Assert.Contains("com.unity3d.player.UnityPlayer.currentActivity.Quit()", AndroidJavaObject.Calls);
+                Assert.Contains("device com.unity3d.player.UnityPlayer.currentActivity.Quit()\n", p.Command("show"));
             }
         }
     }

@@ -147,6 +147,7 @@ namespace Game.Tests
                 Boot(p);
                 Assert.Equal("1", ArchiveManager.GetString(CommonDefine.GIFTBOX1_LEVEL_CLICKED));
                 Assert.True(Stock() > before || ArchiveManager.GetString(CommonDefine.GIFTBOX_UNLIMITEDLIFE_HASSEND) == "send");
+                Assert.Contains("popup GiftReward(Clone)", p.Command("show"));
 
                 // The box's animations end (their clips call these), then the player claims.
                 GameObject.Find("CommonTipUI/GiftReward(Clone)/GiftBoxDown").SendMessage("GiftBoxDownCompleted");

@@ -92,7 +92,7 @@ namespace Game.Tests
             {
                 Info.AddCoins(100);
                 Assert.Equal("100", ArchiveManager.GetString("CoinsAmount"));
-                Assert.Equal("100", Top.mCoinsText.text);
+                Assert.Contains("top | HeartText: Full | HeartNum: 5 | CoinsText: 100 |", p.Command("show"));
 
                 Assert.False(Info.SpendCoins(150));
                 Assert.Equal(100, Info.coinAmount);

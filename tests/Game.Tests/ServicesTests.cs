@@ -106,9 +106,17 @@ namespace Game.Tests
         {
             using (Player p = Boot(q => { }))
             {
-                FBStandIn.LogInNextAs("fb-1");
-                p.Command("tap LoadingConfig/FbLogin/LoginButton");
+                Environment.SetEnvironmentVariable("FACEBOOK_USER", "fb-1");
+                try
+                {
+                    p.Command("tap LoadingConfig/FbLogin/LoginButton");
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("FACEBOOK_USER", null);
+                }
 
+                Assert.Contains("facebook login fb-1\n", p.Command("show"));
                 Assert.Equal("fb-1", UserManager.Instance.UUID);
                 Assert.Equal("fb-1", p.Server.Users[UserManager.Instance.UserId].UUID);
                 Assert.NotNull(Dialog("connect_success_get_coins"));

@@ -93,6 +93,7 @@ namespace Game.Tests
                 int coins = GameInfoManager.CreateInstance().coinAmount;
                 p.Command("tap Canvas/MapTop/CoinAdd");
                 Assert.Equal(1, Rows<ShowGoldProduct>());
+                Assert.Contains("dialog AppStorePrefab(Clone)", p.Command("show"));
 
                 p.Command("tap " + Shop + "/Scroll/Content/StoreGoodsCoins(Clone)/BuyBtn");
                 Assert.Equal(new[] { "coins_100" }, StoreStandIn.Initiated);

@@ -1,7 +1,7 @@
 // Stands in for the Facebook Audience Network interstitial (AudienceNetwork.InterstitialAd), the
 // part src/AudienceNetwork lacks; compiled into the game beside its delegates. LoadAd reports
 // InterstitialAdDidLoad on the next frame; Show plays the ad through and reports
-// InterstitialAdDidClose on the next frame. A disposed ad raises nothing.
+// InterstitialAdDidClose on the next frame, recorded in AdCalls. A disposed ad raises nothing.
 using System;
 using UnityEngine;
 
@@ -51,6 +51,7 @@ namespace AudienceNetwork
                 return false;
             }
             loaded = false;
+            AdCalls.Calls.Add("audience network interstitial shown");
             NextFrame(() => InterstitialAdDidClose?.Invoke());
             return true;
         }

@@ -1,6 +1,7 @@
 // Stands in for the Facebook SDK for Unity (Facebook.Unity): Init succeeds, nobody is logged in and
 // a login answers cancelled, unless a test's own call FBStandIn.LogInNextAs names the user the next
-// login signs in. Shares are recorded in FBStandIn.Shares and answered success.
+// login signs in, or the setting FACEBOOK_USER the user every login signs in. Logins are recorded in
+// FBStandIn.Logins, shares in FBStandIn.Shares (answered success).
 using System;
 using System.Collections.Generic;
 
@@ -72,10 +73,11 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
-            string userId = FBStandIn.nextUser;
+            string userId = FBStandIn.nextUser ?? Environment.GetEnvironmentVariable("FACEBOOK_USER");
             FBStandIn.nextUser = null;
+            FBStandIn.Logins.Add(string.IsNullOrEmpty(userId) ? "cancelled" : userId);
             Result result = new Result();
-            if (userId == null)
+            if (string.IsNullOrEmpty(userId))
             {
                 result.Cancelled = true;
                 result.RawResult = "{\"cancelled\":true}";
@@ -105,6 +107,7 @@ namespace Facebook.Unity
     // The stand-in's own controls for tests.
     public static class FBStandIn
     {
+        public static readonly List<string> Logins = new List<string>();
         public static readonly List<string> Shares = new List<string>();
         internal static string nextUser;
 
@@ -112,6 +115,7 @@ namespace Facebook.Unity
         {
             UnityEngine.EngineHost.ResetHooks += () =>
             {
+                Logins.Clear();
                 Shares.Clear();
                 nextUser = null;
                 FB.IsInitialized = false;

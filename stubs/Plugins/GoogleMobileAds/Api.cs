@@ -1,7 +1,8 @@
 // Stands in for the parts of the Google Mobile Ads Unity plugin 3.x (GoogleMobileAds.Api) that
 // src/GoogleMobileAds lacks. Loading succeeds on the next frame (OnAdLoaded); showing plays
 // through: the opening events at once, the reward and OnAdClosed on the next frame, as the SDK
-// raises them after the ad. A destroyed ad raises nothing.
+// raises them after the ad. A destroyed ad raises nothing. Banner loads, shows and hides and the
+// ads shown are recorded in AdCalls.
 using System;
 using UnityEngine;
 
@@ -79,6 +80,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
+            AdCalls.Calls.Add("admob banner requested");
             PluginFrame.Next(() =>
             {
                 if (!destroyed)
@@ -91,11 +93,13 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
+            AdCalls.Calls.Add("admob banner shown");
             hidden = false;
         }
 
         public void Hide()
         {
+            AdCalls.Calls.Add("admob banner hidden");
             hidden = true;
         }
 
@@ -153,6 +157,7 @@ namespace GoogleMobileAds.Api
                 return;
             }
             loaded = false;
+            AdCalls.Calls.Add("admob interstitial shown");
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             PluginFrame.Next(() =>
             {
@@ -226,6 +231,7 @@ namespace GoogleMobileAds.Api
                 return;
             }
             loaded = false;
+            AdCalls.Calls.Add("admob video shown");
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdStarted?.Invoke(this, EventArgs.Empty);
             PluginFrame.Next(() =>

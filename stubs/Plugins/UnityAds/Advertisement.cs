@@ -1,6 +1,7 @@
 // Stands in for Unity Ads 2.x (UnityEngine.Advertisements). After Initialize every placement is
 // ready; Show plays the video through and reports its result on the next frame: Finished, or the
-// result a test sets in NextResult (back to Finished when the host starts a fresh player).
+// result a test sets in NextResult (back to Finished when the host starts a fresh player). Shows are
+// recorded in AdCalls.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -47,6 +48,7 @@ namespace UnityEngine.Advertisements
 
         public static void Show(string placementId, ShowOptions showOptions)
         {
+            AdCalls.Calls.Add("unity video shown");
             ShowResult result = isInitialized ? NextResult : ShowResult.Failed;
             if (showOptions != null && showOptions.resultCallback != null)
             {
