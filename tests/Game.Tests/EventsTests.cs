@@ -150,6 +150,7 @@ namespace Game.Tests
                 Boot(p);
                 Assert.Equal("1", ArchiveManager.GetString(CommonDefine.GIFTBOX1_LEVEL_CLICKED));
                 Assert.True(Stock() > before || ArchiveManager.GetString(CommonDefine.GIFTBOX_UNLIMITEDLIFE_HASSEND) == "send");
+                Assert.Contains("popup GiftReward(Clone)", p.Command("show"));
 
                 // The box drops and opens (its clips' events end each step), then the player claims.
                 p.Run(3);
