@@ -138,7 +138,8 @@ namespace UnityEngine
 
     public class Event
     {
-        private static readonly Queue<KeyCode> s_Keys = new Queue<KeyCode>();
+        private static KeyCode s_Key = KeyCode.None;
+        private static int s_KeyFrame = -1;
         private static Event s_Current;
         private static int s_Frame = -1;
 
@@ -148,19 +149,21 @@ namespace UnityEngine
         {
             EngineHost.ResetHooks += () =>
             {
-                s_Keys.Clear();
+                s_Key = KeyCode.None;
+                s_KeyFrame = -1;
                 s_Current = null;
                 s_Frame = -1;
             };
         }
 
-        // Host: a key press seen by the OnGUI calls of one coming frame.
+        // Host: a key press seen by the OnGUI calls of the coming frame only, as Input's keys.
         public static void QueueKey(KeyCode key)
         {
-            s_Keys.Enqueue(key);
+            s_Key = key;
+            s_KeyFrame = Time.frameCount + 1;
         }
 
-        // Each frame takes the next queued key, if any; otherwise the event holds no key.
+        // Each frame's event holds the key pressed for that frame, if any.
         public static Event current
         {
             get
@@ -168,7 +171,7 @@ namespace UnityEngine
                 if (s_Current == null || s_Frame != Time.frameCount)
                 {
                     s_Frame = Time.frameCount;
-                    s_Current = new Event { keyCode = s_Keys.Count > 0 ? s_Keys.Dequeue() : KeyCode.None };
+                    s_Current = new Event { keyCode = s_KeyFrame == Time.frameCount ? s_Key : KeyCode.None };
                 }
                 return s_Current;
             }
