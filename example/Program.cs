@@ -216,6 +216,11 @@ namespace Example
                 {
                     sb.AppendLine("boss" + Texts(GridManager.Instance.bossUI.gameObject));
                 }
+                // The no-more-matches banner the move checker puts up before it reshuffles.
+                foreach (Transform banner in ChessboardChecker.Instance.transform)
+                {
+                    sb.AppendLine("banner " + banner.name);
+                }
                 sb.Append(Board());
                 sb.Append(Cells());
             }

@@ -225,7 +225,7 @@ namespace Game.Tests
                 Assert.True(ChessboardChecker.Instance.CheckNoMoreMove());
                 TaskManager.Instance.AddTask(ChessboardChecker.Instance.CheckAvaiable());
                 p.Run(0.5f);
-                Assert.NotNull(ChessboardChecker.Instance.transform.Find("NoMoreMatch(Clone)"));
+                Assert.Contains("banner NoMoreMatch(Clone)", p.Command("show"));
                 p.Run(1f);
                 // Laid out anew with the same pieces: a move, and no line.
                 Assert.False(ChessboardChecker.Instance.CheckNoMoreMove());
@@ -249,7 +249,7 @@ namespace Game.Tests
                 // column 8, and the drops there have no colour beside them.
                 Assert.Equal("swap 8 5 8 6", p.Command("hint").Trim());
                 p.Command("swap 8 5 8 6");
-                Assert.NotNull(ChessboardChecker.Instance.transform.Find("NoMoreMatch(Clone)"));
+                Assert.Contains("banner NoMoreMatch(Clone)", p.Command("show"));
                 Assert.StartsWith("swap", p.Command("hint"));
                 Assert.Equal(GameState.InGame, GameController.Instance.GetGameState());
             }
