@@ -77,8 +77,9 @@ public class AdButtonControl : MonoBehaviour {
 	/// </summary>
     public void OnSpinButtonClick()
     { ZalvoRo.SoundControl.Instance.PlayButtonClick();
-        // Each click adds these handlers again, and they are removed only when the video finishes
-        // or fails, so two clicks before that run the reward twice.
+        // Each click detaches these handlers before adding them, so they stay attached once until
+        // the video finishes or fails.
+        OnAdRewardVideoCallBack();
         ZalvoRo.AdManager.rewardVideoFinishedHandler += rewardVideoFinished;
 
         ZalvoRo.AdManager.rewardVideoFailedHandler += rewardVideoFailed;
