@@ -37,11 +37,12 @@ public class AndroidMethodUtil
 	public static void FeedBackEmail(string emailAddress, string versionName)
 	{
 		// The feedback text is picked by index: the term's Languages array is assumed to follow
-		// the same order as GetAllLanguages. If the saved language is missing or empty, lanNum
-		// ends equal to the language count and the lookup below can go out of range.
+		// the same order as GetAllLanguages. If no language has been saved, the current language
+		// is used. If the saved language is empty or unknown, lanNum ends equal to the language
+		// count and the lookup below can go out of range.
 		string [] strarray = I2.Loc.LocalizationManager.GetTermData("Describe Problem").Languages;
 		int lanNum=0;
-		string curLan = PlayerPrefs.GetString("CURRENT_LANGUAGE");
+		string curLan = PlayerPrefs.GetString("CURRENT_LANGUAGE", I2.Loc.LocalizationManager.CurrentLanguage);
 		foreach (string lan in I2.Loc.LocalizationManager.GetAllLanguages ()) {
 			if(lan.Equals(curLan))
 				break;
