@@ -30,7 +30,9 @@ public class BuyCoinsWithSeeAdUI : BaseTipUI
 
         // Handlers are removed both on close and in OnDestroy; removing a handler that is not
         // attached does nothing.
+        AdManager.rewardVideoFinishedHandler -= rewardVideoFinished;
         AdManager.rewardVideoFinishedHandler += rewardVideoFinished;
+        AdManager.rewardVideoFailedHandler -= rewardVideoFailed;
         AdManager.rewardVideoFailedHandler += rewardVideoFailed;
     }
 
@@ -53,8 +55,7 @@ public class BuyCoinsWithSeeAdUI : BaseTipUI
         
         gameObject.SetActive(false);
 
-        // Unsubscribing here means that if Show is called again on this object, Start does not run
-        // a second time, so rewards stop being handled.
+        // Show attaches the handlers again when this object is shown again.
         AdManager.rewardVideoFinishedHandler -= rewardVideoFinished;
         AdManager.rewardVideoFailedHandler -= rewardVideoFailed;
     }
@@ -76,6 +77,8 @@ public class BuyCoinsWithSeeAdUI : BaseTipUI
         SoundControl.Instance.PlayGetCoins();
         // Always a fixed 20 coins for each finished video event received.
         GameInfoManager.CreateInstance().AddCoins(20);
+        AdManager.rewardVideoFinishedHandler -= rewardVideoFinished;
+        AdManager.rewardVideoFailedHandler -= rewardVideoFailed;
         gameObject.SetActive(false);
     }
 
@@ -86,6 +89,10 @@ public class BuyCoinsWithSeeAdUI : BaseTipUI
     public override void Show()
     {
         gameObject.SetActive(true);
+        AdManager.rewardVideoFinishedHandler -= rewardVideoFinished;
+        AdManager.rewardVideoFinishedHandler += rewardVideoFinished;
+        AdManager.rewardVideoFailedHandler -= rewardVideoFailed;
+        AdManager.rewardVideoFailedHandler += rewardVideoFailed;
         buttonBehindView.gameObject.SetActive(true);
         // The video button only appears when an ad is loaded and the network is reachable.
         if (HasRewardAd() && !CommonUtil.NotReachableNetWork())
