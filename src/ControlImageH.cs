@@ -60,9 +60,9 @@ public class ControlImageH : MonoBehaviour
 		//计算distance
 		if (distance < 0.01f && distance > -0.01f) {
 			if (isY) {
-				distance = imageRect.sizeDelta.y;
+				distance = imageRect.sizeDelta.y - textRect.sizeDelta.y;
 			} else {
-				distance = imageRect.sizeDelta.x;
+				distance = imageRect.sizeDelta.x - textRect.sizeDelta.x;
 			}
 		}
 		// Coroutines cannot start on an inactive object, so an inactive one keeps its size until
