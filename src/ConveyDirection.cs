@@ -90,9 +90,9 @@ public class ConveyDirection
 
     public bool IsCorner()
     {
-        // Diagonals have |x + y| equal to 0 or √2 and axes 1, so this is true for straight cells;
-        // the check is exact float equality.
-        return Mathf.Abs(direction.x + direction.y) == 1;
+        // Diagonals have both components non-zero and axes have one zero, so this is true for
+        // corners; the check is exact float comparison with zero.
+        return direction.x != 0 && direction.y != 0;
     }
 
     public void Set(Vector2 vec2, bool clockwise = false)
