@@ -360,9 +360,9 @@ public class ConveyGrid : MonoBehaviour, DoubleLink
 
     IEnumerator RunTransferAnim()
     {
-        // Corners scroll through LoadingQuad and straight cells through the shader timer, and only
+        // Straight cells scroll through LoadingQuad and corners through the shader timer, and only
         // one of them runs at a time.
-        if (mDirection.IsCorner())
+        if (!mDirection.IsCorner())
         {
             animScript.enabled = true;
             rotateHelper.enabled = false;
