@@ -111,6 +111,7 @@ public class DailySpinnerControl : MonoBehaviour
 
             mSpinnerMask.SetActive(false);
 
+            isSetTime = false;
             ExecuteSpinWheel();
             GaAnalyticsV4.SendGAData(GaAnalyticsV4.CATEGORY_Spin_Page_Show, GaAnalyticsV4.ACTION_Free, string.Empty);
         }
@@ -320,10 +321,8 @@ public class DailySpinnerControl : MonoBehaviour
             
             mSpinnerMask.SetActive(false);
 
-            // ExecuteStopAction runs before ExecuteSpinWheel. It cancels this repeating call and
-            // resolves a reward from the current angle, and only then is the spin state reset and
-            // released.
-            ExecuteStopAction();
+            // The spin state is reset and the wheel released for a new regular spin.
+            isSetTime = false;
             ExecuteSpinWheel();
             //临时代码切换转盘的状态
             DailySpinnerButton.mCurrentMode = DailySpinnerButton.DailySpinnerButtonMode.Free;
@@ -374,8 +373,8 @@ public class DailySpinnerControl : MonoBehaviour
     {
         string temp = CommonUtil.GetDateTime().ToString();
 
-        // The claim time is saved only once per component lifetime. Later claims, such as after
-        // the bonus spin, keep the first timestamp.
+        // The claim time is saved once per regular spin. Later claims, such as after the bonus
+        // spin, keep that timestamp.
         if(!isSetTime)
         {
             ArchiveManager.SetString("LastClickDailySpinnerTime", temp);

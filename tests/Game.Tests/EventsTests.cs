@@ -95,6 +95,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SpinnerWhoseCountdownEndsWhileOpenSpinsAndGivesOnlyWhenStopped()
+        {
+            string last = DateTime.Now.AddHours(-18).AddSeconds(1).ToString();
+            using (Player p = Map(6, q => { NoNewRush(q); ArchiveManager.SetString("LastClickDailySpinnerTime", last); }))
+            {
+                p.Command("tap Canvas/MapTop/DailySpinner");
+                Assert.Equal(DailySpinnerButton.DailySpinnerButtonMode.Countdown, DailySpinnerButton.mCurrentMode);
+                // The countdown follows the device clock.
+                System.Threading.Thread.Sleep(1500);
+                p.Run(3);
+                Assert.Equal(DailySpinnerButton.DailySpinnerButtonMode.Free, DailySpinnerButton.mCurrentMode);
+                Assert.Equal(0, Stock());
+
+                p.Command("tap DailySpinner(Clone)/StopButton");
+                p.Run(12);
+                Assert.True(Stock() > 0);
+            }
+        }
+
+        [Fact]
         public void SpinnerButtonFollowsTheLevelAndTheLastSpin()
         {
             using (Player p = Map(5, NoNewRush))
