@@ -92,7 +92,7 @@ public class DialogUIManager:MonoBehaviour {
 	/// subscribes to scene changes.
 	/// </summary>
 	void Awake () {
-		if(!initialized){
+		if(Instance == null){
 			Instance = this;
 			DontDestroyOnLoad(Instance);
 			initialized=true;
