@@ -235,7 +235,7 @@ class LocalNotification
                 // the else branch, near-level first.
                 if (number != 0 && number % 2 == 0)
                 {
-                    SendSpinNotification(timeDelay - LastSpinHours(previousTimeString) * 60 * 60, RepeateTime * 2);
+                    SendSpinNotification((24 - LastSpinHours(previousTimeString)) * 60 * 60, RepeateTime * 2);
                     SendNearLevelNotification(timeDelay + (24 - LastSpinHours(previousTimeString)) * 60 * 60, RepeateTime * 2, NextGiveCoinLevel);
                 }
                 else
