@@ -89,8 +89,8 @@ public class LoginManager : MonoBehaviour
                 else
                 {
                     Debug.LogWarning("Has logined FB!!!");
-                    // Needs a listener here; a null argument throws.
-                    iRequestListener.FbLoginSuccess();
+                    // The listener is optional here; it is notified only when one is given.
+                    if (iRequestListener != null) iRequestListener.FbLoginSuccess();
                     UserManager.Instance.SyncUserInfoFromServer(iRequestListener);
                 }
             }
