@@ -26,12 +26,13 @@ namespace Net {
                 return parserInfoList;
             }
             string[] levelArray = levelInfoDes.Split(',');
-            foreach (var info in levelArray) {
+            for (int i = 0; i + 1 < levelArray.Length; i += 2) {
+                string info = levelArray[i];
                 LevelParserInfo levelParserInfo = new LevelParserInfo();
                 string[] temp1 = info.Split(':');
-                string[] temp2 = temp1[1].Split(',');
-                levelParserInfo.score = int.Parse(temp2[0]);
-                levelParserInfo.star = int.Parse(temp2[1]);
+                levelParserInfo.levelId = int.Parse(temp1[0]);
+                levelParserInfo.score = int.Parse(temp1[1]);
+                levelParserInfo.star = int.Parse(levelArray[i + 1]);
                 parserInfoList.Add(levelParserInfo);
             }
             return parserInfoList;
