@@ -261,10 +261,12 @@ public class SantaGiftUI : MonoBehaviour
 		if (destination != null) {
 			Debug.Log ("SantaGiftUI: socks out, num = " + num);
 			var level2 = destination.GetComponent<LevelStarBtnControl> ();
-			var giftBoxCtrl = level2.mGiftBoxControl;
+			var giftBoxCtrl = level2 != null ? level2.mGiftBoxControl : null;
 			// Only a target with LevelStarBtnControl and a gift box can take the sock sprite.
-			giftBoxCtrl.mGiftBox.GetComponent<Image> ().sprite = _instance.santa_socks;
-			giftBoxCtrl.gameObject.SetActive(true);
+			if (giftBoxCtrl != null) {
+				giftBoxCtrl.mGiftBox.GetComponent<Image> ().sprite = _instance.santa_socks;
+				giftBoxCtrl.gameObject.SetActive(true);
+			}
 		}
 		Object.Destroy(SantaGift);
 
