@@ -299,8 +299,9 @@ public class TeachManager : MonoBehaviour {
 	void SetFirstTeachView (Vector3[] vectorList)
 	{
 		isInTeach = true;
-		// The handler is added every time a guide starts, and it is removed only in OnDestroy.
-		// Each call adds one more subscription.
+		// The handler is re-added every time a guide starts, and it is finally removed in OnDestroy.
+		// Removing it first keeps a single subscription.
+		SwapMatchController.TeachSwapEventListener -= MyChessSwaped;
 		SwapMatchController.TeachSwapEventListener += MyChessSwaped;
 		for (int i = 0; i < vectorList.Length; i++) {
 			// An all-zero vector marks an unused slot. The matching _MaskCull slot gets a
