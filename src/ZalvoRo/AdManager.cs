@@ -283,10 +283,13 @@ namespace ZalvoRo
                         // that asks again can find one loading.
                         CacheAdmobReward(ADMOB_REWARD_ID);            // re-cache to play to player next time
                         // Only a close after OnAdRewarded counts as finished; closing early
-                        // reports failure. Both calls throw if no listener is subscribed.
+                        // reports failure. Each call is skipped if no listener is subscribed.
                         if (hasReward) {
-                            rewardVideoFinishedHandler(TAG_ADMOB);
-                        } else {
+                            manager.PlayedRewardVideoOnce();
+                            if (rewardVideoFinishedHandler != null) {
+                                rewardVideoFinishedHandler(TAG_ADMOB);
+                            }
+                        } else if (rewardVideoFailedHandler != null) {
                             rewardVideoFailedHandler(TAG_ADMOB);
                         }
                     };
@@ -430,14 +433,17 @@ namespace ZalvoRo
 
         /// <summary>
         /// Only a Finished result counts toward the daily limit; Failed and Skipped go straight to
-        /// the fail listener, which throws if none is subscribed.
+        /// the fail listener, if one is subscribed.
         /// </summary>
         private void HandleUnityAdShowResult(ShowResult result)
         {
             switch (result)
             {
                 case ShowResult.Failed:
-                    rewardVideoFailedHandler(TAG_UNITY);
+                    if (rewardVideoFailedHandler != null)
+                    {
+                        rewardVideoFailedHandler(TAG_UNITY);
+                    }
                     break;
                 case ShowResult.Finished:
                     manager.PlayedRewardVideoOnce();
@@ -454,7 +460,10 @@ namespace ZalvoRo
                     break;
                 case ShowResult.Skipped:
                     Debug.Log("rewardVideoFailedHandler  ShowResult.Skipped");
-                    rewardVideoFailedHandler(TAG_UNITY);
+                    if (rewardVideoFailedHandler != null)
+                    {
+                        rewardVideoFailedHandler(TAG_UNITY);
+                    }
                     break;
                 default:
                     break;
@@ -468,8 +477,8 @@ namespace ZalvoRo
         /// ***********************************************************/
         public void RequestFaceBookInterstitalAd()
         {
-            // A non-null ad may still be loading; it is reset to null only after close, so a
-            // failed load blocks later requests.
+            // A non-null ad may still be loading; it is reset to null after close or a failed
+            // load, so a later request can create a new one.
             if (FbInterstital != null)
             {
                 Debug.Log("Facebook Interstital ad has loaded!");
@@ -517,6 +526,7 @@ namespace ZalvoRo
         void HandleFBInterstitialFailedToLoad(string msg)
         {
             Debug.Log("AdManager HandleFBInterstitialFailedToLoad--msg=" + msg);
+            FbInterstital = null;
 
             if (fbInterstitialFailedToLoadHandler != null)
             {
