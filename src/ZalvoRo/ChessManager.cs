@@ -225,13 +225,11 @@ namespace ZalvoRo
 						// Neighbours right and above are checked against the board maximum. They
 						// may already be filled, because special pieces are placed before normal
 						// ones.
-						if (x + 1 <= GridManager.Instance.maxCol && gridChess [x + 1, y] != null && chessColor == gridChess [x + 1, y].chessColor) {
-							continue;
+						bool sameRight = x + 1 <= GridManager.Instance.maxCol && gridChess [x + 1, y] != null && chessColor == gridChess [x + 1, y].chessColor;
+						bool sameUp = y + 1 <= GridManager.Instance.maxRow && gridChess [x, y + 1] != null && chessColor == gridChess [x, y + 1].chessColor;
+						if (!sameRight && !sameUp) {
+							return chessColor;
 						}
-						if (y + 1 <= GridManager.Instance.maxRow && gridChess [x, y + 1] != null && chessColor == gridChess [x, y + 1].chessColor) {
-							continue;
-						}
-						return chessColor;
 					}
 				}
 				i++;
