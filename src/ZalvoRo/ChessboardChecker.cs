@@ -1197,7 +1197,7 @@ namespace ZalvoRo
 
                 if (hasCreatedPectin)
                 {
-                    int pectinCount = 0;
+                    int pectinCount = 1;
                     if (specialGridDic.ContainsKey(GridObstacleType.Pectin))
                     {
                         pectinCount = specialGridDic[GridObstacleType.Pectin].Count + 1;
