@@ -200,6 +200,8 @@ public class DailyTreasureChest : BaseTipUI
     {
         // Handlers are added before ShowVideo so a result arriving during the call is still
         // caught. Both paths remove both handlers.
+        AdManager.rewardVideoFinishedHandler -= VideoReward;
+        AdManager.rewardVideoFailedHandler -= VideoRewardFailed;
         AdManager.rewardVideoFinishedHandler += VideoReward;
         AdManager.rewardVideoFailedHandler += VideoRewardFailed;
         QMonoSingleton<AdManager>.Instance().ShowVideo((tag)=> {
