@@ -67,6 +67,9 @@ namespace ZalvoRo
 			if (this!=null && gameObject!=null && gameObject.activeInHierarchy) {
 				CommonUtil.SetActiveSafe(gameObject, false);
 				Show(null,null);
+				if (gameObject.activeInHierarchy) {
+					ShowFailPromotion();
+				}
 			}
 		}
 		
@@ -175,7 +178,7 @@ namespace ZalvoRo
 
 			// For example a discountPersent of "0.3" gives "30%"; the cast truncates instead of
 			// rounding.
-			string offStr = ((int) (float.Parse(product.discountPersent)*100)) + "%";
+			string offStr = ((int) (float.Parse(product.discountPersent, System.Globalization.CultureInfo.InvariantCulture)*100)) + "%";
 			if ((UserManager.Instance.BuySign.Equals("0")) && (GameInfoManager.CreateInstance().highestPassedLevel >= 6) )
 			{
 				titleText.text = string.Empty;
@@ -243,7 +246,7 @@ namespace ZalvoRo
 			string oldPriceStr;
 			string unit = GetPriceUnit(productGP.metadata.localizedPriceString,productGP.metadata.localizedPrice.ToString());
 			float price = (float) productGP.metadata.localizedPrice;
-			float discount = 1-float.Parse(product.discountPersent);
+			float discount = 1-float.Parse(product.discountPersent, System.Globalization.CultureInfo.InvariantCulture);
 			// The original price is the store price divided by (1 − discount); for example 2.99 at
 			// 0.3 off gives 4.27.
 			float oldPrice = price/discount;
