@@ -938,7 +938,7 @@ namespace ZalvoRo
                 Debug.Log("GiftboxOpened return " + boxType);
                 return;
             }
-            isGiftboxOpen = true;
+            SetGiftboxOpen(boxType, true);
             string giftboxLevel = boxType == GiftBoxControl.BoxType.Box1 ? ArchiveManager.GetString(CommonDefine.GIFTBOX1_LEVEL) : ArchiveManager.GetString(CommonDefine.GIFTBOX2_LEVEL);
             if (!string.IsNullOrEmpty(giftboxLevel))
             {
@@ -951,14 +951,14 @@ namespace ZalvoRo
                     {
                         CommonTipUI.Instance.ShowSantaLevelRushClickTip(new VoidDelegate(() =>
                         {
-                            isGiftboxOpen = false;
+                            SetGiftboxOpen(boxType, false);
                         }));
                     }
                     else
                     {
                         CommonTipUI.Instance.ShowLevelRushClickTip(new VoidDelegate(() =>
                         {
-                            isGiftboxOpen = false;
+                            SetGiftboxOpen(boxType, false);
                         }));
                     }
                     Debug.Log("LevelRushOnClick giftBox1Level =show ShowLevelRushClickTip 1");
@@ -969,6 +969,18 @@ namespace ZalvoRo
                     // dialog.
                     CommonTipUI.Instance.ShowGiftReward(mLevelInfo, level, boxType);
                 }
+            }
+        }
+
+        private void SetGiftboxOpen(GiftBoxControl.BoxType type, bool open)
+        {
+            if (type == GiftBoxControl.BoxType.Box1)
+            {
+                isGiftbox1Open = open;
+            }
+            else if (type == GiftBoxControl.BoxType.Box2)
+            {
+                isGiftbox2Open = open;
             }
         }
 
