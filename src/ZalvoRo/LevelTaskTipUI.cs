@@ -184,6 +184,26 @@ namespace ZalvoRo
         }
 
         /// <summary>
+        /// A dialog shown again sets its booster tutorial up anew for the new level once it is
+        /// active, so that the tutorial's coroutine can start, and shows the boosters it gives;
+        /// the first showing does it in Start.
+        /// </summary>
+        public override void Show()
+        {
+            base.Show();
+            if (mStarted)
+            {
+                m_TeachingProps = -1;
+                CanAdd5MovesClick = false;
+                CanTNTClick = false;
+                CanAnyColorClick = false;
+                HasPropsSelected = false;
+                SetTeach();
+                UpdatePropsNumber();
+            }
+        }
+
+        /// <summary>
         /// Closing is refused while a booster tutorial runs, so the player has to finish it.
         /// </summary>
         void OnCloseButtonClick()

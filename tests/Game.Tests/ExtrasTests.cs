@@ -305,6 +305,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StartDialogShownAgainForTheBombUnlockLevelTeachesTheBooster()
+        {
+            using (Player p = Player.OnMap(8))
+            {
+                // The dialog shown for level 3 and closed is the one level 9 opens.
+                p.Command("tap LevelStarBtn3");
+                p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/CloseButton");
+                p.Command("tap LevelStarBtn9");
+                Assert.Equal("3", Player.Showing<LevelTaskTipUI>().m_TNTProps.m_propsNumText.text);
+                Assert.True(TeachPropsManager.Instance.mDialogObj.gameObject.activeSelf);
+                p.Command("tap CommonTipUI/LevelTaskTipUI(Clone)/CloseButton");
+                Assert.NotNull(Player.Showing<LevelTaskTipUI>());
+            }
+        }
+
+        [Fact]
         public void FirstLevelTutorialAllowsOnlyItsSwapThenIsPassed()
         {
             using (Player p = new Player())
