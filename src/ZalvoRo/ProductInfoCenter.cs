@@ -491,8 +491,9 @@ namespace ZalvoRo
             {
                 // The queued update runs only after isUpdating is cleared, so its own
                 // UpdateProductList call does not queue itself again.
-                waitUpdate();
+                VoidDelegate queued = waitUpdate;
                 waitUpdate = null;
+                queued();
             }
         }
 
@@ -647,12 +648,12 @@ namespace ZalvoRo
             {
                 if (temp.thirdId.Equals(id))
                 {
-                    if (proResult != null && (type != 0 && proResult != null && int.Parse(proResult.type) != type))
+                    if (proResult != null && (type != 0 && int.Parse(temp.type) != type))
                     {
                         continue;
                     }
                     proResult = temp;
-                    if (type == 0)
+                    if (type == 0 || int.Parse(temp.type) == type)
                     {
                         break;
                     }
