@@ -26,11 +26,15 @@ namespace ZalvoRo
                 mInDrop = true;
                 mShouldDrop = false;
 
-                // StartCoroutine fails on an inactive object. In that case mInDrop stays true and
-                // later requests only set mShouldDrop.
+                // StartCoroutine fails on an inactive object. In that case mInDrop is cleared so
+                // a later request can start a drop.
                 if (this.gameObject != null && this.isActiveAndEnabled)
                 {
                     this.StartCoroutine(TestDropAndRegenerateChess(delay));
+                }
+                else
+                {
+                    mInDrop = false;
                 }
             }
         }
