@@ -124,7 +124,7 @@ namespace ZalvoRo
         void ClickButtonCallBack()
         {
             // 激活之前，物体可能已经被 Destory 了。
-            if (this.gameObject != null && this.buyBtn != null)
+            if (this != null && this.buyBtn != null)
             {
                 Debug.Log("Relieve no repeat click.");
                 buyBtn.enabled = true;
