@@ -376,7 +376,7 @@ namespace ZalvoRo{
 					// There is no break here, so every timer at this position gets a halo. Timers
 					// are never removed from the list in this class, so entries for destroyed
 					// objects stay in it.
-					if (_bombTimerObj.transform.position == bombTimerPosition) {
+					if (_bombTimerObj != null && _bombTimerObj.transform.position == bombTimerPosition) {
 						_bombTimerObj.GetComponent<BombTimer> ().LaunchBombTimerHalo (bombTimerHaloOverEffect);
 					}
 				}
