@@ -89,8 +89,6 @@ namespace Example
             sweetHug.gameObject.AddComponent<Button>().onClick.AddListener(sweetHug.ShowSweetHugAd);
             SweetHugUI sweetHugTip = Child<SweetHugUI>(canvas, "SweetHugTip");
             Wire(sweetHugTip);
-            // Its Close button hides it, as its back press does.
-            sweetHugTip.CloseButton.onClick.AddListener(() => sweetHugTip.OnBackClick());
             sweetHugTip.tipCanvasAnimObject.AddComponent<Animation>();
             sweetHugTip.gameObject.SetActive(false);
             sweetHug.tipSweetHug = sweetHugTip.gameObject;

@@ -52,6 +52,7 @@ namespace ZalvoRo
 			} else {
 				this.gameObject.SetActive (false);
 			}
+			MenuControl.isMenuMaskShow = false;
 		}
 
 		/// <summary>
@@ -64,6 +65,8 @@ namespace ZalvoRo
 			//在这里做跳转操作
 			if (string.Equals (SceneManager.GetActiveScene ().name, "Game")) {
 				GameData.Instance.LoadSence (SenceType.LevelMap);
+			} else {
+				this.gameObject.SetActive (false);
 			}
 			MenuControl.isMenuMaskShow = false;
 		}
