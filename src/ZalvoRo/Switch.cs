@@ -114,6 +114,7 @@ namespace ZalvoRo
             // swap happens.
             if (_firstChessPosition == _secondChessPosition)
             {
+                GameController.Instance.InProcessing = false;
                 Destroy(_glow);
                 Destroy(gameObject);
                 return;
