@@ -101,7 +101,7 @@ namespace ZalvoRo
 					index++;
 				}
 
-				gameObject.transform.localScale = mTransform.localScale * scale;
+				gameObject.transform.localScale = Vector3.one * scale;
 
 				// Shares the new item map so other code sees the rebuilt items.
 				CommonUtil.SetTargetItemDic (mTargetItemDic);
