@@ -613,6 +613,10 @@ namespace ZalvoRo
             GameInfoManager.CreateInstance().SpendTools(mUsePropsInfo.propsId.ToString(), 1);
 
             UseFinished(true);
+            if (chess1Match || chess2Match)
+            {
+                GameController.Instance.InProcessing = true;
+            }
         }
         #endregion
         #region 道具创建特效棋子
