@@ -77,6 +77,7 @@ namespace ZalvoRo
 
         private void UpdateLevelBtns(BackgroundItem item)
         {
+            StopCoroutine("InitLevelBtns");
             if (item.levelInfo != null)
             {
                 item.levelInfo.levelPositionList.Sort(CompareById);
