@@ -129,7 +129,7 @@ namespace ZalvoRo
         private void UpdateDiscount(string persent)
         {
             float f = 0;
-            if (float.TryParse(persent, out f) && Math.Abs(1 - f) > 0.01)
+            if (float.TryParse(persent, NumberStyles.Float, CultureInfo.InvariantCulture, out f) && Math.Abs(1 - f) > 0.01)
             {
                 discount.text = string.Format("{0}% off", Convert.ToInt32(Convert.ToDouble(f) * 100));
             }
@@ -508,7 +508,7 @@ namespace ZalvoRo
                     buttonDesc.text = tmpProduct.metadata.localizedPriceString;
                     string priceUnit = GetPriceUnit(tmpProduct.metadata.localizedPriceString, tmpProduct.metadata.localizedPrice.ToString());
                     float discountPrice = 0;
-                    float.TryParse(product.discountPersent, out discountPrice);
+                    float.TryParse(product.discountPersent, NumberStyles.Float, CultureInfo.InvariantCulture, out discountPrice);
 
                     float localPrice = (float)tmpProduct.metadata.localizedPrice;
                     float finalPrice = 1 - discountPrice;

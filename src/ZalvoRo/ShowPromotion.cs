@@ -2,6 +2,7 @@
 // (prefab Resources/Prefabs/Store/StoreGoodsPromotion), built like ShowGoldProduct.
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -38,7 +39,7 @@ namespace ZalvoRo
 
             // discountPersent is a fraction: "0.3" shows "30% off"; none or 0 hides the badge.
             float persent = 0;
-            float.TryParse(pro.discountPersent, out persent);
+            float.TryParse(pro.discountPersent, NumberStyles.Float, CultureInfo.InvariantCulture, out persent);
             discount.text = string.Format("{0}% off", Convert.ToInt32(persent * 100));
             CommonUtil.SetActiveSafe(discount.transform.parent.gameObject, persent > 0.01f);
 
