@@ -9,8 +9,8 @@ public class WSLevelStartTaskBgImage : UnityEngine.MonoBehaviour
 		// Each call adds one more click listener to the same Button, so every earlier listener
 		// stays attached and also fires on a click.
 		mImage.sprite = GetPropsBgSprite(mcount);
-		((UnityEngine.UI.Graphic)mImage).SetNativeSize();
-		((UnityEngine.Events.UnityEvent)((UnityEngine.Component)mImage).GetComponent<UnityEngine.UI.Button>().onClick).AddListener(new UnityEngine.Events.UnityAction(mpropClicked));
+		mImage.SetNativeSize();
+		mImage.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(mpropClicked));
 	}
 
 	/// <summary>
@@ -175,12 +175,12 @@ public class WSLevelStartTaskPropItem : UnityEngine.MonoBehaviour
 	/// </summary>
 	public void SetItemShow(int count, int index)
 	{
-		UnityEngine.Color color = ((UnityEngine.UI.Graphic)propImage).color;
+		UnityEngine.Color color = propImage.color;
 		color.a = 1f;
-		((UnityEngine.UI.Graphic)propImage).color = color;
-		UnityEngine.Color color2 = ((UnityEngine.UI.Graphic)propBgImage).color;
+		propImage.color = color;
+		UnityEngine.Color color2 = propBgImage.color;
 		color2.a = 1f;
-		((UnityEngine.UI.Graphic)propBgImage).color = color2;
+		propBgImage.color = color2;
 		switch (index)
 		{
 		case 1:
@@ -209,38 +209,38 @@ public class WSLevelStartTaskPropItem : UnityEngine.MonoBehaviour
 		{
 			if (index == 2)
 			{
-				ZalvoRo.CommonUtil.SetActiveSafe(((UnityEngine.Component)propCount).gameObject, true);
+				ZalvoRo.CommonUtil.SetActiveSafe(propCount.gameObject, true);
 			}
 			else
 			{
-				ZalvoRo.CommonUtil.SetActiveSafe(((UnityEngine.Component)propCount).gameObject, false);
+				ZalvoRo.CommonUtil.SetActiveSafe(propCount.gameObject, false);
 			}
 		}
 		else if (count == 6)
 		{
 			if (index == 3 || index == 2)
 			{
-				ZalvoRo.CommonUtil.SetActiveSafe(((UnityEngine.Component)propCount).gameObject, true);
+				ZalvoRo.CommonUtil.SetActiveSafe(propCount.gameObject, true);
 			}
 			else
 			{
-				ZalvoRo.CommonUtil.SetActiveSafe(((UnityEngine.Component)propCount).gameObject, false);
+				ZalvoRo.CommonUtil.SetActiveSafe(propCount.gameObject, false);
 			}
 		}
 		else if (count >= 7)
 		{
 			if (index == 3 || index == 2)
 			{
-				ZalvoRo.CommonUtil.SetActiveSafe(((UnityEngine.Component)propCount).gameObject, true);
+				ZalvoRo.CommonUtil.SetActiveSafe(propCount.gameObject, true);
 			}
 			else
 			{
-				ZalvoRo.CommonUtil.SetActiveSafe(((UnityEngine.Component)propCount).gameObject, false);
+				ZalvoRo.CommonUtil.SetActiveSafe(propCount.gameObject, false);
 			}
 		}
 		else
 		{
-			ZalvoRo.CommonUtil.SetActiveSafe(((UnityEngine.Component)propCount).gameObject, false);
+			ZalvoRo.CommonUtil.SetActiveSafe(propCount.gameObject, false);
 		}
 	}
 
@@ -259,7 +259,7 @@ public class WSLevelStartTaskPropItem : UnityEngine.MonoBehaviour
 	/// </summary>
 	public UnityEngine.UI.Text GetPropNumberText()
 	{
-		if (((UnityEngine.EventSystems.UIBehaviour)propCount).IsActive())
+		if (propCount.IsActive())
 		{
 			return propCount;
 		}
@@ -348,21 +348,21 @@ public class WSLevelStartTaskPropsList : UnityEngine.MonoBehaviour
 			return;
 		}
 		UnityEngine.UI.Image image = obj.GetComponent<WSLevelStartTaskPropItem>().GetPropImage();
-		DG.Tweening.DOTween.ToAlpha(() => ((UnityEngine.UI.Graphic)image).color, delegate(UnityEngine.Color x)
+		DG.Tweening.DOTween.ToAlpha(() => image.color, delegate(UnityEngine.Color x)
 		{
-			((UnityEngine.UI.Graphic)image).color = x;
+			image.color = x;
 		}, 0f, 0.8f);
 		UnityEngine.UI.Image imageBg = obj.GetComponent<WSLevelStartTaskPropItem>().GetPropBgImage();
-		DG.Tweening.DOTween.ToAlpha(() => ((UnityEngine.UI.Graphic)imageBg).color, delegate(UnityEngine.Color x)
+		DG.Tweening.DOTween.ToAlpha(() => imageBg.color, delegate(UnityEngine.Color x)
 		{
-			((UnityEngine.UI.Graphic)imageBg).color = x;
+			imageBg.color = x;
 		}, 0f, 0.8f);
 		// The label is hidden at once instead of faded, because the tweens only cover the two
 		// images.
 		UnityEngine.UI.Text propNumberText = obj.GetComponent<WSLevelStartTaskPropItem>().GetPropNumberText();
 		if (propNumberText != null)
 		{
-			ZalvoRo.CommonUtil.SetActiveSafe(((UnityEngine.Component)propNumberText).gameObject, false);
+			ZalvoRo.CommonUtil.SetActiveSafe(propNumberText.gameObject, false);
 		}
 		UnityEngine.Debug.Log("----------------DoHideAnim----------");
 	}
