@@ -12,8 +12,7 @@ using ZalvoRo;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 41-43: the rewarded video, the interstitials and the exit dialog's banner, on the ad
-    /// stand-ins.
+    /// The rewarded video, the interstitials and the exit dialog's banner, on the ad stand-ins.
     /// </summary>
     public class AdsTests
     {
@@ -87,7 +86,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job41_FinishedVideoGrantsTheDialogsRewardOnce()
+        public void FinishedVideoGrantsTheDialogsRewardOnce()
         {
             using (Player p = OnMapWantingALife())
             {
@@ -99,7 +98,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job41_TheLivesDialogShownAgainGrantsASecondVideo()
+        public void TheLivesDialogShownAgainGrantsASecondVideo()
         {
             using (Player p = OnMapWantingALife())
             {
@@ -114,7 +113,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job41_UnityVideoSkippedFailsAndOnlyFinishedOnesCountTowardsTheDailyLimit()
+        public void UnityVideoSkippedFailsAndOnlyFinishedOnesCountTowardsTheDailyLimit()
         {
             using (Player p = OnMapWantingALife())
             {
@@ -134,7 +133,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job41_DailyLimitOfVideosStartsAgainTheNextDay()
+        public void DailyLimitOfVideosStartsAgainTheNextDay()
         {
             // Ten today: no video is offered.
             using (Player p = OnMap(8, "0", GameInfoDefine.RewardVideoCount, "10", GameInfoDefine.RewardVideoPlayedTimeStamp, DateTime.Today.ToString()))
@@ -157,7 +156,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job42_PacedInterstitialIsRequestedAtLevelStartAndShownOnLeaving()
+        public void PacedInterstitialIsRequestedAtLevelStartAndShownOnLeaving()
         {
             using (Player p = OnMap(8, "0", "NextShowAdLevel", "2", "PlayedLevelCounts", "1"))
             {
@@ -178,7 +177,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job42_PayingUserSeesNoInterstitial()
+        public void PayingUserSeesNoInterstitial()
         {
             using (Player p = OnMap(8, "1", "NextShowAdLevel", "2", "PlayedLevelCounts", "1"))
             {
@@ -193,7 +192,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job42_WhichLevelStartsGetAnInterstitial()
+        public void WhichLevelStartsGetAnInterstitial()
         {
             // highest passed, level played, played count, target -> shown on leaving
             var cases = new[]
@@ -218,7 +217,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job43_ExitDialogShowsTheBannerAndHidesItOnClose()
+        public void ExitDialogShowsTheBannerAndHidesItOnClose()
         {
             using (Player p = OnMap(6, "0"))
             {
@@ -236,7 +235,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job43_QuitDialogInALevelListsTheBannerShownThenHiddenOnClose()
+        public void QuitDialogInALevelListsTheBannerShownThenHiddenOnClose()
         {
             using (Player p = OnMap(8, "0"))
             {
@@ -251,7 +250,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job43_NoBannerForNewOrPayingPlayers()
+        public void NoBannerForNewOrPayingPlayers()
         {
             foreach (Tuple<int, string> c in new[] { Tuple.Create(5, "0"), Tuple.Create(9, "1") })
             {

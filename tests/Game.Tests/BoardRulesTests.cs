@@ -1,6 +1,5 @@
 // Board rules on scene "Game": which shapes make which special piece, what each combination
-// clears, how each obstacle takes a hit, what changes after each move, and the boss (jobs 7, 9,
-// 10, 11). Boards are painted through the pieces' own fields, then played with typed swaps.
+// clears, how each obstacle takes a hit, what changes after each move, and the boss. Boards are painted through the pieces' own fields, then played with typed swaps.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -7,7 +7,7 @@ using ZalvoRo;
 
 namespace Game.Tests
 {
-    // Jobs 1 (boot and routing), 2 (the dialog queue) and 4 (config assets), from the first scene.
+    // Boot and routing, the dialog queue and the config assets, from the first scene.
     public class BootTests
     {
         static bool PlayShown()

@@ -7,8 +7,8 @@ using ZalvoRo;
 
 namespace Game.Tests
 {
-    // Jobs 49 (notifications), 46 (Chinese by country) and 22 (quitting from the map), on the
-    // device stand-in's call log.
+    // Notifications, Chinese by country and quitting from the map, on the device stand-in's call
+    // log.
     public class DeviceTests
     {
         const string Notifications = "com.qualabex.UnityNotificationManager.";

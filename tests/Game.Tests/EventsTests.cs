@@ -1,4 +1,4 @@
-// The map's events with their own clocks (jobs 29-32): the daily spinner, level rush and gift
+// The map's events with their own clocks: the daily spinner, level rush and gift
 // boxes, the win streak and the daily lucky chest. Saved times are set relative to the device clock.
 using System;
 using System.Linq;

@@ -9,8 +9,8 @@ using ZalvoRo;
 
 namespace Game.Tests
 {
-    // Jobs 15 (in-level props), 16 (start boosters), 17 (level-start dialog), 18 (video offer),
-    // 22 (quitting), 44 and 45 (tutorials).
+    // In-level props, start boosters, the level-start dialog, the video offer, quitting and the
+    // tutorials.
     public class ExtrasTests
     {
         // Plays the level whose start dialog is open: the boosters, Play, the targets' overlay.

@@ -1,4 +1,4 @@
-// Playing a level on scene "Game" (jobs 5, 6, 8, 12, 13, 14): the board built from the level,
+// Playing a level on scene "Game": the board built from the level,
 // swaps, clears, drops and refills, hints and reshuffles, targets, the win sequence, score and
 // stars. Level 1's board is fixed by its file: the only move is (3,4)<->(4,4), three reds in
 // column 4, and the greens that then fall make a cascade of three.

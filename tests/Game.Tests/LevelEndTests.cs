@@ -1,4 +1,4 @@
-// The end of a level (jobs 19, 20, 21): out of moves and the offer to play on, the failed
+// The end of a level: out of moves and the offer to play on, the failed
 // dialog and its replay, and the win with its settlement, saved result and the way on.
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -119,7 +119,7 @@ namespace Game.Tests
                 Assert.False(GameController.Instance == before);
                 Assert.Equal(23, GameController.Instance.levelInfo.levelId);
                 Assert.Equal("2", MovesLeft());
-                // After a failure the level first offers boosters for a video (job 18): declined.
+                // After a failure the level first offers boosters for a video: declined.
                 Tap(p, Object.FindObjectOfType<FailWatchVideoUI>().closeBtn);
                 Assert.Equal(GameState.InGame, GameController.Instance.GetGameState());
 

@@ -7,8 +7,8 @@ using ZalvoRo;
 
 namespace Game.Tests
 {
-    // Jobs 24 (lives), 25 (refilling lives), 26 (coins and boosters), 27 (the level map) and
-    // 28 (level chests and the all-levels gift), on the map the example's start reaches.
+    // Lives, refilling them, coins and boosters, the level map, level chests and the all-levels
+    // gift, on the map the example's start reaches.
     public class MapTests
     {
         /// <summary>
@@ -52,7 +52,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job24_LivesComeBackOneEveryTwentyMinutesOnTheTopBar()
+        public void LivesComeBackOneEveryTwentyMinutesOnTheTopBar()
         {
             using (Player p = Player.OnMap(10, "LifeAmount", "2", "LifeCheckedTimeStamp", Ago(45), "LifeCountDownMinuteDiff", "0", "LifeCountDownSecondDiff", "0"))
             {
@@ -66,7 +66,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job25_TwentyFiveCoinsRefillTheLivesFromTheMap()
+        public void TwentyFiveCoinsRefillTheLivesFromTheMap()
         {
             using (Player p = Player.OnMap(10, "CoinsAmount", "30", "LifeAmount", "2", "LifeCheckedTimeStamp", Ago(0), "LifeCountDownMinuteDiff", "0", "LifeCountDownSecondDiff", "0"))
             {
@@ -86,7 +86,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job26_CoinsAndBoostersAreKeptAndTheBarFollows()
+        public void CoinsAndBoostersAreKeptAndTheBarFollows()
         {
             using (Player p = Player.OnMap(10))
             {
@@ -103,7 +103,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job27_MapOpensPassedLevelsAndTheAvatarMovesOnAfterAWin()
+        public void MapOpensPassedLevelsAndTheAvatarMovesOnAfterAWin()
         {
             using (Player p = Player.OnMap(10, "3LevelStars", "2"))
             {
@@ -133,7 +133,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job28_AGoldLevelsChestPaysItsCoinsAfterTheWin()
+        public void AGoldLevelsChestPaysItsCoinsAfterTheWin()
         {
             using (Player p = Player.OnMap(9))
             {
@@ -154,7 +154,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job28_AChestOnTheHighestLevelOfASaveWithoutAUserIdStays()
+        public void AChestOnTheHighestLevelOfASaveWithoutAUserIdStays()
         {
             // The first sync makes the user; the server holds no game of its own to restore.
             using (Player p = Player.OnMap(30))

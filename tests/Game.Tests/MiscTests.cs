@@ -8,8 +8,7 @@ using ZalvoRo;
 
 namespace Game.Tests
 {
-    // Jobs 46 (language and fonts), 47 (sound, music, settings), 48 (rate prompt) and 50 (debug
-    // tools).
+    // Language and fonts, sound, music and settings, the rate prompt and the debug tools.
     public class MiscTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using ZalvoRo;
 
 namespace Game.Tests
 {
-    // Jobs 15 (in-level props) and 45 (their first-use tutorial), on the Game scene's props bar.
+    // In-level props and their first-use tutorial, on the Game scene's props bar.
     public class PropsTests
     {
         static Player InLevel(int highest, int level, params string[] saved)

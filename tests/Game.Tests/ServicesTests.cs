@@ -10,7 +10,7 @@ using ZalvoRo;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 36-40 and 51: the server sync, the Facebook login, the common config, the event log,
+    /// The server sync, the Facebook login, the common config, the event log,
     /// analytics and the achievement share, from the loading screen as the start shows it.
     /// </summary>
     public class ServicesTests
@@ -60,7 +60,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job36_StartSyncsTheUserIdThenSendsTheQueuedUpload()
+        public void StartSyncsTheUserIdThenSendsTheQueuedUpload()
         {
             using (Player p = Boot(q =>
             {
@@ -84,7 +84,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job36_ServerErrorOrNoAnswerFailsTheQueuedRequests()
+        public void ServerErrorOrNoAnswerFailsTheQueuedRequests()
         {
             // The server answers an error code, or is not there at all.
             foreach (Action<Player> server in new Action<Player>[] { q => q.Server.ForcedResultCode = "500", q => q.Server.Stop() })
@@ -102,7 +102,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job37_FacebookLoginOnTheLoadingScreenGivesTheFirstLoginCoins()
+        public void FacebookLoginOnTheLoadingScreenGivesTheFirstLoginCoins()
         {
             using (Player p = Boot(q => { }))
             {
@@ -129,7 +129,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job37_CancelledLoginAndServerErrorTakeTheFailurePaths()
+        public void CancelledLoginAndServerErrorTakeTheFailurePaths()
         {
             using (Player p = Boot(q => { }))
             {
@@ -155,7 +155,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job37_CoinsPromptOnTheMapLogsInAndTheMenuLogsOut()
+        public void CoinsPromptOnTheMapLogsInAndTheMenuLogsOut()
         {
             using (Player p = OnMap(3))
             {
@@ -183,7 +183,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job38_CommonConfigIsSavedAndFetchedOnceADay()
+        public void CommonConfigIsSavedAndFetchedOnceADay()
         {
             using (Player p = Boot(q =>
             {
@@ -205,7 +205,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job38_FailedFetchIsRetriedAtTheNextStart()
+        public void FailedFetchIsRetriedAtTheNextStart()
         {
             using (Player p = Boot(q => q.Server.ForcedResultCode = "500"))
             {
@@ -220,7 +220,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job39_StoredEventsAreUploadedAtStartAndKeptOnError()
+        public void StoredEventsAreUploadedAtStartAndKeptOnError()
         {
             using (Player p = Boot(q =>
             {
@@ -243,7 +243,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job40_LoginButtonShownIsTrackedAndANewDaySendsYesterdaysActiveTime()
+        public void LoginButtonShownIsTrackedAndANewDaySendsYesterdaysActiveTime()
         {
             using (Player p = Boot(q =>
             {
@@ -263,7 +263,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job51_BeatingABossOffersTheShareWhichGoesToFacebook()
+        public void BeatingABossOffersTheShareWhichGoesToFacebook()
         {
             using (Player p = OnMap(15))
             {
@@ -287,7 +287,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job51_OnlyAWinWithAnAchievementOpensTheShareAndCloseDropsIt()
+        public void OnlyAWinWithAnAchievementOpensTheShareAndCloseDropsIt()
         {
             using (Player p = OnMap(15))
             {

@@ -1,4 +1,4 @@
-// The shop (jobs 33-35): the product catalogue, a purchase through Unity IAP and the promotions.
+// The shop: the product catalogue, a purchase through Unity IAP and the promotions.
 // The billing stand-in answers unpaid and the receipt check refuses; what a validated purchase
 // runs is tested from behind that check.
 using System;
