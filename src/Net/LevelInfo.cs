@@ -27,9 +27,8 @@ namespace Net {
             }
             string[] levelArray = levelInfoDes.Split(',');
             for (int i = 0; i + 1 < levelArray.Length; i += 2) {
-                string info = levelArray[i];
                 LevelParserInfo levelParserInfo = new LevelParserInfo();
-                string[] temp1 = info.Split(':');
+                string[] temp1 = levelArray[i].Split(':');
                 levelParserInfo.levelId = int.Parse(temp1[0]);
                 levelParserInfo.score = int.Parse(temp1[1]);
                 levelParserInfo.star = int.Parse(levelArray[i + 1]);
