@@ -966,8 +966,9 @@ namespace ZalvoRo
                 else
                 {
                     // A gift on a level that has been reached is handed out through the reward
-                    // dialog.
+                    // dialog, and the box is free again for a later rush.
                     CommonTipUI.Instance.ShowGiftReward(mLevelInfo, level, boxType);
+                    SetGiftboxOpen(boxType, false);
                 }
             }
         }
