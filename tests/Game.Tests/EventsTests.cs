@@ -97,13 +97,14 @@ namespace Game.Tests
         [Fact]
         public void SpinnerWhoseCountdownEndsWhileOpenSpinsAndGivesOnlyWhenStopped()
         {
-            string last = DateTime.Now.AddHours(-18).AddSeconds(1).ToString();
-            using (Player p = Map(6, q => { NoNewRush(q); ArchiveManager.SetString("LastClickDailySpinnerTime", last); }))
+            using (Player p = Map(6, NoNewRush))
             {
-                p.Command("tap Canvas/MapTop/DailySpinner");
+                // The countdown follows the device clock: two to three seconds are left.
+                ArchiveManager.SetString("LastClickDailySpinnerTime", DateTime.Now.AddHours(-18).AddSeconds(3).ToString());
+                MapTopPanelControl.Instance.GetDailySpinnerButton().UpdateStatus();
                 Assert.Equal(DailySpinnerButton.DailySpinnerButtonMode.Countdown, DailySpinnerButton.mCurrentMode);
-                // The countdown follows the device clock.
-                System.Threading.Thread.Sleep(1500);
+                p.Command("tap Canvas/MapTop/DailySpinner");
+                System.Threading.Thread.Sleep(3500);
                 p.Run(3);
                 Assert.Equal(DailySpinnerButton.DailySpinnerButtonMode.Free, DailySpinnerButton.mCurrentMode);
                 Assert.Equal(0, Stock());
