@@ -938,15 +938,15 @@ namespace ZalvoRo
                 Debug.Log("GiftboxOpened return " + boxType);
                 return;
             }
-            SetGiftboxOpen(boxType, true);
             string giftboxLevel = boxType == GiftBoxControl.BoxType.Box1 ? ArchiveManager.GetString(CommonDefine.GIFTBOX1_LEVEL) : ArchiveManager.GetString(CommonDefine.GIFTBOX2_LEVEL);
             if (!string.IsNullOrEmpty(giftboxLevel))
             {
                 // A gift stored for a level beyond the one after the highest passed level has not
                 // been reached yet. Only a tip is shown, in the Christmas style during the
-                // Christmas event.
+                // Christmas event. The box counts as open until the tip closes.
                 if (int.Parse(giftboxLevel) >= GameInfoManager.CreateInstance().highestPassedLevel + 1)
                 {
+                    SetGiftboxOpen(boxType, true);
                     if (LevelRushManager.IsChristmasLevelRush() == LevelRushManager.LevelRushType.ChristmasLevelRush)
                     {
                         CommonTipUI.Instance.ShowSantaLevelRushClickTip(new VoidDelegate(() =>
@@ -966,9 +966,8 @@ namespace ZalvoRo
                 else
                 {
                     // A gift on a level that has been reached is handed out through the reward
-                    // dialog, and the box is free again for a later rush.
+                    // dialog.
                     CommonTipUI.Instance.ShowGiftReward(mLevelInfo, level, boxType);
-                    SetGiftboxOpen(boxType, false);
                 }
             }
         }
