@@ -18,6 +18,9 @@ namespace Example
             Root<Camera>("Main Camera").tag = "MainCamera";
             Root<EventSystem>("EventSystem");
             Canvas canvas = Root<Canvas>("Canvas");
+            // The seasonal decoration starts first: its Start lays out Santa's path, and the top
+            // bar's Start may send Santa at once.
+            SantaGiftUI santa = canvas.gameObject.AddComponent<SantaGiftUI>();
 
             // The map: the scroll view's content lays out the background cells.
             MyScrollRect scroll = Child<MyScrollRect>(canvas, "ScrollView");
@@ -95,7 +98,6 @@ namespace Example
 
             // The seasonal decoration finds its parts under the canvas by name; its sock and
             // sleigh are UI objects.
-            SantaGiftUI santa = canvas.gameObject.AddComponent<SantaGiftUI>();
             top.santaGiftUi = santa;
             santa.parachute = Child<RectTransform>(santa, "parachute").gameObject;
             santa.santaClausCar = Child<RectTransform>(santa, "santaClausCar").gameObject;

@@ -160,8 +160,9 @@ namespace Game.Tests
                     p.Command("tap CommonTipUI/LevelRushTip/Anim/ContinueBtn");
                 }
                 RushOn43And48();
-                // The box shows its countdown once its shine and fade have played.
-                p.Run(3);
+                // The box shows its countdown once its shine and fade have played; in the season,
+                // once Santa has flown by and dropped the socks.
+                p.Run(LevelRushManager.isSantaGiftTime ? 10 : 3);
                 Assert.Matches(@"^(29|30):\d\d:\d\d$", GameObject.Find("LevelStarBtn43").GetComponentInChildren<GiftBoxControl>().mTimeText.text);
 
                 // Level 43 reached: its box opens on the map and the gift is granted.
