@@ -245,8 +245,8 @@ public class DailySpinnerButton : MonoBehaviour {
         if (mTimeSpan.TotalSeconds < 0)
         {
             CancelInvoke();
-            SetTextTerm("Free");
             mCurrentMode = DailySpinnerButtonMode.Free;
+            SetTextTerm("Free");
         }
         else
         {
@@ -273,12 +273,10 @@ public class DailySpinnerButton : MonoBehaviour {
 
     public void DailySpinnerAutoOpen(VoidDelegate voidDel)
     {
+        closeDel = voidDel;
         if (dailySpinner == null)
         {
             dailySpinner = Instantiate(dailySpinnerPrefab) as GameObject;
-            // The callback is stored only when the spinner is first created; a later call with the
-            // spinner already present keeps the old callback.
-            closeDel = voidDel;
 			dailySpinner.GetComponent<RewardControl>().RegisterCloseDelegate(OnDailySpinnerClosed);
         }
         DialogUIManager.Instance.ShowDialogUI(dailySpinner.GetComponent<RewardControl>(), DialogUIManager.ShowType.Append);

@@ -276,8 +276,8 @@ public class TeachInSidePropsManager : MonoBehaviour
     /// </summary>
     public void ClearMask()
     {
-        SetMaskVisiable(false);
         SetMaskAllDark();
+        SetMaskVisiable(false);
     }
 
     /// <summary>

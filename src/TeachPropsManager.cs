@@ -55,8 +55,8 @@ public class TeachPropsManager : MonoBehaviour
     /// </summary>
     public void ClearMask()
     {
-        SetMaskVisiable(false);
         SetMaskAllDark();
+        SetMaskVisiable(false);
     }
 
     /// <summary>

@@ -29,10 +29,8 @@ public class WinStreakEntrance : Entrance
     public void TryShow()
     {
         long[] startAndEndTime = WinStreakLevelActivities.Instance().GetStartEndTime();
-        SetAvaliableTime(startAndEndTime[0], startAndEndTime[1]).SetType(RuleType.TimeLeft).Build();
-        // Show type is set after Build, so the first Build's row choice still uses the previous
-        // value.
         mShowType = ShowRuleType.NonResident;
+        SetAvaliableTime(startAndEndTime[0], startAndEndTime[1]).SetType(RuleType.TimeLeft).Build();
     }
 
     void Update()

@@ -91,6 +91,13 @@ namespace Game.Tests
                 Assert.Equal("1", ArchiveManager.GetString("isAdRewardSpinnerUse"));
                 p.Command("tap DailySpinner(Clone)/CloseButton");
                 Assert.Empty(UnityEngine.Object.FindObjectsOfType<RewardControl>());
+
+                // The map opens the same spinner after a level and waits for it to close.
+                bool closed = false;
+                button.DailySpinnerAutoOpen(() => closed = true);
+                p.Run(3);
+                p.Command("tap DailySpinner(Clone)/CloseButton");
+                Assert.True(closed);
             }
         }
 
@@ -146,6 +153,14 @@ namespace Game.Tests
                 ArchiveManager.SetString("LastAdRewardSpinnerTime", "");
                 button.UpdateStatus();
                 Assert.InRange(DailySpinnerButton.mTimeSpan.TotalMinutes, 59, 61);
+
+                // A countdown that ends with the button on screen makes it clickable again.
+                ArchiveManager.SetString("LastClickDailySpinnerTime", DateTime.Now.AddHours(-18).AddSeconds(3).ToString());
+                button.UpdateStatus();
+                System.Threading.Thread.Sleep(3500);
+                p.Run(2);
+                Assert.Equal(DailySpinnerButton.DailySpinnerButtonMode.Free, DailySpinnerButton.mCurrentMode);
+                Assert.True(button.effects.activeSelf);
             }
         }
 
